@@ -1,0 +1,10 @@
+namespace Normerix.UI.Notifications
+{
+	/// <summary>
+	/// Shows a short message to the user, and an implementation may ignore it.
+	/// </summary>
+	public interface INotifyService
+	{
+		void ShowPopup(string message);
+	}
+}

@@ -1,0 +1,10 @@
+namespace KinematicCharacterController.Walkthrough.MultipleMovementStates
+{
+    /// <summary>
+    /// Only one state is defined here.
+    /// </summary>
+    public enum CharacterState
+    {
+        Default
+    }
+}
