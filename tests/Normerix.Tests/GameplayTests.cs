@@ -168,6 +168,8 @@ namespace Normerix.Tests
         {
             _host.Run("key f1", "wait 0.2");
             Assert.Equal(GameHost.MainMenuScene, SceneManager.GetActiveScene().name);
+            _host.Run("click NewGameButton", "wait 1");
+            Assert.Equal(GameHost.IntroScene, SceneManager.GetActiveScene().name);
         }
     }
 }

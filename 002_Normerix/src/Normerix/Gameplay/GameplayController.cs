@@ -61,6 +61,7 @@ namespace Normerix.Gameplay
 
         public void Dispose()
         {
+            _loadingService.BeforeLoading -= OnBeforeSceneChanging;
             _gameplayCts?.Cancel();
             _gameplayCts?.Dispose();
         }
