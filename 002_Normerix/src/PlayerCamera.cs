@@ -47,6 +47,7 @@ public class PlayerCamera : MonoBehaviour
         cameraTransform.position = cameraTarget.position;
 
         _eulerAngles = cameraTransform.eulerAngles;
+        _eulerAngles.x = Mathf.DeltaAngle(0f, _eulerAngles.x);
         _targetRotation = cameraTransform.rotation;
     }
 
@@ -83,6 +84,7 @@ public class PlayerCamera : MonoBehaviour
         // Keeping the Euler angles in step stops the next look input from snapping back to the old
         // orientation.
         _eulerAngles = targetRotation.eulerAngles;
+        _eulerAngles.x = Mathf.DeltaAngle(0f, _eulerAngles.x);
         _targetRotation = targetRotation;
         cameraTransform.rotation = targetRotation;
     }

@@ -64,13 +64,14 @@ namespace Normerix.Tests
         {
             var first = TestHost.Boot(GameHost.LevelScene);
             first.Run("wait 1.5", "key f", "wait 1", "scroll -4", "wait 1", "key mouse0", "wait 2", "key f", "wait 1");
-            first.Run("hold d", "wait 1.1", "release d", "wait 3", "click FactButton", "look 100 0", "wait 0.5");
+            first.Run("hold d", "wait 1.1", "release d", "wait 3", "click FactButton", "look 100 20", "wait 0.5");
             var hub = TestHost.Find<AnalyserHub>("AnalyserHub");
             var pipeline = Scene.Resolve<PipelinesRepository>().Pipelines[0];
             hub.OpenEditor(pipeline);
             hub.CloseEditor();
             var player = TestHost.Find("Player").transform;
             var (position, rotation, pipelineData) = (player.position, player.rotation, pipeline.Data);
+            var look = TestHost.Find("PlayerVirtualCamera").transform.rotation;
             Assert.NotNull(pipelineData);
             var photo = Scene.Resolve<PhotoToAnalyserBridge>().TakenPhotos.Single();
             var history = TestHost.Find<DialogueHistoryView>("DialogueHistory").InfoList.Select(i => (i.name, i.line)).ToArray();
@@ -85,6 +86,7 @@ namespace Normerix.Tests
             player = TestHost.Find("Player").transform;
             Assert.True(Vector3.Distance(position, player.position) < 0.01f);
             Assert.True(Quaternion.Angle(rotation, player.rotation) < 0.5f);
+            Assert.True(Quaternion.Angle(look, TestHost.Find("PlayerVirtualCamera").transform.rotation) < 0.5f);
             var context = Scene.Resolve<IContextProvider>();
             Assert.Equal(1, context.Get(LevelScene.Id("global", "zone_briefed")));
             Assert.Equal(1, context.Get(LevelScene.Id("global", "button_presses")));

@@ -47,7 +47,7 @@ namespace Normerix.Character
 
         public void SetPositionAndRotation(Vector3 position, Quaternion rotation)
         {
-            playerCharacter.SetPositionAndRotation(position, rotation);
+            playerCharacter.SetPositionAndRotation(position, Quaternion.Euler(0f, rotation.eulerAngles.y, 0f));
             playerCamera.SetTargetRotation(rotation);
         }
     }
