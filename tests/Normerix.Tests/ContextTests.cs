@@ -1,13 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using ContextSystem;
 using ContextSystem.Blackboards;
 using ContextSystem.ContextProviders;
-using Normerix.Analyser.Data;
-using Normerix.Datasets;
 using Normerix.Host;
 using Normerix.Host.Scenes;
-using PhotoSystem;
+using Normerix.Misc;
 using Reflex.Extensions;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -46,9 +45,12 @@ namespace Normerix.Tests
         }
 
         [Fact]
-        public void ButtonAddsToItsFactAndTheZoneSetsOneOnEnterAndZeroOnExit()
+        public void TheButtonAddsTheTerminalCallsTheConsoleSetsAndTheZoneSetsOneOnEnterAndZeroOnExit()
         {
             var host = Level(out var context);
+            host.Run("wait 1", "key e", "look 5 0", "wait 1", "key e", "key e");
+            Assert.Equal(1, context.Get(LevelScene.Id("level", "terminal_used")));
+            Assert.Equal(1, Fact(context, "console_used"));
             host.Run("click FactButton", "click FactButton");
             Assert.Equal(2, Fact(context, "button_presses"));
 
@@ -62,7 +64,7 @@ namespace Normerix.Tests
         public void ARuleFiresOncePerChangeWhileItsCriteriaPass()
         {
             var host = Level(out var context);
-            host.Run("click FactButton", "hold d", "wait 1.1", "release d");
+            host.Run("click FactButton", "click FactButton", "hold d", "wait 1.1", "release d");
             Assert.Equal(1, Fact(context, "zone_presses"));
 
             host.Run("click FactButton");
@@ -102,24 +104,22 @@ namespace Normerix.Tests
         }
 
         [Fact]
-        public void AnItemPhotoWritesAccuracyTitleAndDatasetThenFiresItsEvent()
+        public void AnItemPhotoWritesAccuracyTitleAndDatasetThenFiresItsEventAndAnyPressItsTime()
         {
-            Level(out var context);
-            var container = SceneManager.GetActiveScene().GetSceneContainer();
-            var data = Build.Asset<PhotoableData>("Fern").Set("<Title>k__BackingField", "Fern");
-            container.Resolve<RuntimeDatasetsRepository>().TryCreatePhotoDataset(
-                Build.Asset<DatasetConfig>("Plants").Set("Id", "plants").Set("ItemsToCapture", new[] { data }), out _);
+            var host = Level(out var context);
             var eventId = LevelScene.Id("level", "item_photo");
             var seen = 0;
             ContextDatabase.Instance.AddListener(eventId, (_, c) => seen = c.Get(LevelScene.Id("global", "last_item_title")));
 
-            var presenter = UnityEngine.Object.FindAnyObjectByType<PhotoablePresenter>();
-            var itemPhoto = presenter.Get<Action<ItemPhoto>>("ItemPhotoEvent");
-            itemPhoto(new ItemPhoto { data = data, accuracy = 0.75f });
-
-            Assert.Equal(0.75f, BitConverter.Int32BitsToSingle(Fact(context, "last_photo_accuracy")));
-            Assert.Equal(AlexTools.Hash.Hash.DefaultFunc("Fern"), seen);
-            Assert.Equal(AlexTools.Hash.Hash.DefaultFunc("plants"), Fact(context, "last_item_dataset"));
+            host.Run("wait 1", "key f", "wait 1", "scroll -4", "wait 1");
+            var before = Time.time;
+            host.Run("key mouse0");
+            Assert.InRange(BitConverter.Int32BitsToSingle(Fact(context, "last_input_time")), before, Time.time);
+            host.Run("wait 2");
+            var photo = SceneManager.GetActiveScene().GetSceneContainer().Resolve<PhotoToAnalyserBridge>().TakenPhotos.Single();
+            Assert.Equal(photo.accuracy, BitConverter.Int32BitsToSingle(Fact(context, "last_photo_accuracy")));
+            Assert.Equal(AlexTools.Hash.Hash.DefaultFunc("Specimen"), seen);
+            Assert.Equal(AlexTools.Hash.Hash.DefaultFunc("specimen_readings"), Fact(context, "last_item_dataset"));
             Assert.Equal(1, context.Get(eventId));
         }
     }

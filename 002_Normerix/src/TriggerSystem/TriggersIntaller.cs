@@ -7,20 +7,23 @@ namespace TriggerSystem
     public class TriggersIntaller : MonoBehaviour, IInstaller
     {
         [SerializeField] private PhotoableTriggersConfig photoableConfig;
+        [SerializeField] private InputTriggersConfig inputConfig;
 
         public void InstallBindings(ContainerBuilder containerBuilder)
         {
             containerBuilder
                 .AddSingleton(photoableConfig)
-                .AddSingleton(typeof(PhotoableTriggers));
+                .AddSingleton(typeof(PhotoableTriggers))
+                .AddSingleton(inputConfig)
+                .AddSingleton(typeof(InputTriggers));
         }
 
         /// <summary>
-        /// Requesting PhotoableTriggers here makes the container build it, and building it is what
-        /// subscribes it to the presenter.
+        /// Requesting the triggers here makes the container build them, and building them is what
+        /// subscribes them to the presenter and the input.
         /// </summary>
         [Inject]
-        public void Inject(PhotoableTriggers _)
+        public void Inject(PhotoableTriggers _, InputTriggers __)
         {
         }
     }

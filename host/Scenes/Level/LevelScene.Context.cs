@@ -4,6 +4,7 @@ using ContextSystem.Blackboards;
 using ContextSystem.Entries;
 using ContextSystem.EntryTables;
 using DialogueSystem;
+using InteractionSystem;
 using Normerix.DialogueSystem;
 using Normerix.QuestSystem;
 using PolyAndCode.UI;
@@ -59,7 +60,7 @@ namespace Normerix.Host.Scenes
                 config.lastItemTitle = Id("global", "last_item_title");
                 config.lastItemDataset = Id("global", "last_item_dataset");
                 config.lastPhotoAccuracy = Id("global", "last_photo_accuracy");
-            }));
+            })).Set("inputConfig", Scenes.Build.Asset<InputTriggersConfig>("InputTriggersConfig", config => config.lastInputTime = Id("global", "last_input_time")));
         }
 
         /// <summary>
@@ -76,18 +77,19 @@ namespace Normerix.Host.Scenes
         }
 
         /// <summary>
-        /// The level's facts (a HUD button's presses, the fact zone, the last photo), the "level"
-        /// scope whose events count themselves, the photo events, a rule that counts the presses made
-        /// inside the zone and one that starts the zone's dialogue once; the button and the zone that
-        /// write the facts.
+        /// The level's facts (a HUD button's presses, the fact zone, the last photo, the last input,
+        /// the console's use), the "level" scope whose events count themselves, the photo and terminal
+        /// events, a rule that counts the presses made inside the zone and one that starts the zone's
+        /// dialogue once; the button, the zone, the terminal and the console that write them.
         /// </summary>
         private static void BuildEntries(Level level, IEntryTable table)
         {
             Entry<ScopeEntry>(table, "level");
-            foreach (var key in new[] { "button_presses", "in_zone", "zone_presses", "presses_in_zone", "zone_dialogue_seen", "zone_briefed", "last_item_title", "last_item_dataset", "last_photo_accuracy" })
+            foreach (var key in new[] { "button_presses", "in_zone", "zone_presses", "presses_in_zone", "zone_dialogue_seen", "zone_briefed", "last_item_title", "last_item_dataset", "last_photo_accuracy", "last_input_time", "console_used" })
                 Entry<FactEntry>(table, key);
             Entry<EventEntry>(table, "album_photo", "level");
             Entry<EventEntry>(table, "item_photo", "level");
+            Entry<EventEntry>(table, "terminal_used", "level");
             var rule = Entry<RuleEntry>(table, "press_in_zone");
             rule.criteria = new[]
             {
@@ -97,7 +99,7 @@ namespace Normerix.Host.Scenes
             rule.modifications = new[]
             {
                 new BlackboardModification { factReference = Id("global", "zone_presses"), value = 1, operation = BlackboardModification.OperationType.Add },
-                new BlackboardModification { factReference = Id("global", "presses_in_zone"), value = Id("global", "button_presses"), operation = BlackboardModification.OperationType.SetReference },
+                new BlackboardModification { factReference = Id("global", "presses_in_zone"), value = 1, operation = BlackboardModification.OperationType.Add },
             };
 
             var zoneDialogue = Entry<YarnDialogueEntry>(table, "zone_dialogue");
@@ -112,6 +114,8 @@ namespace Normerix.Host.Scenes
             var button = Ui.Button(level.Hud, "FactButton", "Press", null, new Vector2(750f, -450f));
             var helper = button.gameObject.AddComponent<ContextTriggerHelper>().Set("eventEntryToCall", (EntryReference)Id("global", "button_presses"));
             Ui.Wire(button.onClick, helper.PlusPlus);
+            UnityEditor.Events.UnityEventTools.AddVoidPersistentListener(UseEvent(level, "Terminal", out var terminal, Id("level", "terminal_used")), terminal.Call);
+            UnityEditor.Events.UnityEventTools.AddIntPersistentListener(UseEvent(level, "Console", out var console, Id("global", "console_used")), console.Set, 1);
 
             var zone = Scenes.Build.Go("FactZone");
             zone.transform.position = new Vector3(6f, 1f, 0f);
@@ -119,6 +123,16 @@ namespace Normerix.Host.Scenes
             box.isTrigger = true;
             box.size = new Vector3(2f, 2f, 2f);
             zone.AddComponent<TriggerZone>().Set("entryReference", (EntryReference)Id("global", "in_zone"));
+        }
+
+        /// <summary>
+        /// The use event of a usable object, and a trigger helper on it for the entry.
+        /// </summary>
+        private static UnityEngine.Events.UnityEvent<IInteractable> UseEvent(Level level, string name, out ContextTriggerHelper helper, int entry)
+        {
+            var usable = System.Array.Find(level.Scope.scene.GetRootGameObjects(), g => g.name == name);
+            helper = usable.AddComponent<ContextTriggerHelper>().Set("eventEntryToCall", (EntryReference)entry);
+            return usable.GetComponent<InteractableObject>().Get<UnityEngine.Events.UnityEvent<IInteractable>>("interactionEvent");
         }
 
         /// <summary>
