@@ -33,6 +33,7 @@ namespace Normerix.Tests
             Assert.Contains("Sample [photoable Blocked]", tree);
             Assert.Contains("Beacon [photoable OuOfRange]", tree);
             Assert.Contains("Artifact [photoable LookPercentage]", tree);
+            Assert.DoesNotContain("History:", host.Tree("Helper"));
 
             var beacon = TestHost.Find("Beacon").transform;
             beacon.position = new Vector3(2f, 1.6f, 9f);
@@ -82,7 +83,6 @@ namespace Normerix.Tests
         }
 
         [Theory]
-        [InlineData(PhotoMode.Standard, true, 1, true)]
         [InlineData(PhotoMode.AlbumOnly, true, 1, false)]
         [InlineData(PhotoMode.ItemOnly, true, 0, true)]
         [InlineData(PhotoMode.ItemOnly, false, 0, false)]

@@ -88,7 +88,7 @@ namespace Normerix.Host.Scenes
             for (var i = 0; i < names.Length; i++)
             {
                 var info = Ui.Rect(root, $"Info{i + 1}", new Vector2(0f, 60f * i), new Vector2(280f, 50f));
-                Ui.Text(info, "Hint", new[] { "Inspecting: rotate with WASD/ZC, reset R, close Q", "Photo mode: click to shoot, wheel to zoom", "History: wheel to scroll" }[i]);
+                Ui.Text(info, "Hint", new[] { "Inspecting: rotate with WASD/ZC, reset R, close Q", "Photo mode: click to shoot, wheel to zoom", "Photo mode: frame an item closely for its photo, F to leave" }[i]);
                 info.gameObject.SetActive(false);
                 helper.Set($"info{i + 1}", info);
                 helper.Set(names[i], Ui.Image(root, names[i] + "Icon", Color.white, new Vector2(60f * i, -80f), new Vector2(40f, 40f)));
