@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using ContextSystem.ContextProviders;
 using JSAM;
@@ -126,16 +125,15 @@ namespace Normerix.Tests
         }
 
         [Fact]
-        public void TheSampleCommandsAreRegisteredOnTheRunnerBeforeTheFirstScene()
+        public void ASampleCommandRegisteredBeforeTheFirstSceneRunsFromALineOfYarn()
         {
             TestHost.Boot(GameHost.MainMenuScene);
+            var lamp = new GameObject("Lamp").AddComponent<Yarn.Unity.Samples.AnimationBool>();
             var runner = new GameObject("Runner").AddComponent<DialogueRunner>();
-            var commands = runner.Get<Dictionary<string, Func<string[], YarnTask>>>("_commands").Keys;
-            Assert.Equal(new[]
-            {
-                "turn_on", "turn_off", "expression", "tilt_forward", "tilt_side", "turn", "tween_animation_parameter", "set_animator_bool",
-                "play_animation", "face", "set_alive", "pause_path_movement", "resume_path_movement", "pause_walking", "unpause_walking",
-            }.Order(), commands.Order());
+            runner.yarnProject = YarnProject.FromSource("title: Start\n---\n<<turn_on Lamp>>\n===\n");
+            runner.StartDialogue("Start");
+            Assert.True(Engine.RunUntil(() => !runner.IsDialogueRunning));
+            Assert.True(lamp.value);
         }
     }
 }

@@ -95,6 +95,16 @@ namespace Normerix.Tests
         }
 
         [Fact]
+        public void HoveringATabShowsItsTooltipAndMovingOffHidesIt()
+        {
+            PipelineTests.OpenHub(_host);
+            _host.Run("hover PipelinesTab", "wait 0.5");
+            Assert.Contains("HubTabTooltip(Clone)\n    Header \"Tab: Pipelines\"\n    Content \"Edit and run the pipelines of the lesson\"", _host.Tree("TooltipCanvas(Clone)").Replace("\r", ""));
+            _host.Run("hover", "wait 0.5");
+            Assert.DoesNotContain("HubTabTooltip", _host.Tree());
+        }
+
+        [Fact]
         public void InspectorEditsAreUndoneAndRedoneAndShownBack()
         {
             PipelineTests.OpenEditor(_host);

@@ -1,10 +1,12 @@
 using System.Collections.Generic;
+using System.Linq;
 using Cysharp.Threading.Tasks;
 using Normerix.Core;
 using Normerix.Host;
 using Normerix.Host.Scenes;
 using Normerix.SaveSystem;
 using Reflex.Core;
+using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -36,6 +38,21 @@ namespace Normerix.Tests
             Assert.Equal(1, beforeLoading);
             Assert.Equal(new[] { GameHost.LoadingScene, GameHost.CreditsScene }, loaded);
             Assert.Equal(GameHost.CreditsScene, SceneManager.GetActiveScene().name);
+        }
+
+        [Fact]
+        public void PlaygroundViewsFollowTheListInOrderAndAClearReturnsEveryViewToThePool()
+        {
+            var host = TestHost.Boot(PlaygroundScene.Name);
+            string[] Labels() => TestHost.Find("Items").GetComponentsInChildren<TMP_Text>().Select(t => t.text).ToArray();
+            host.Run("call PlaygroundList Add", "call PlaygroundList Add", "call PlaygroundList Insert", "call PlaygroundList RemoveFirst", "call PlaygroundList Insert");
+            Assert.Equal(new[] { "Item 4", "Item 1", "Item 2" }, Labels());
+
+            host.Run("call PlaygroundList Clear");
+            Assert.Empty(Labels());
+            host.Run("call PlaygroundList Add", "call PlaygroundList Add", "call PlaygroundList Add");
+            Assert.Equal(new[] { "Item 5", "Item 6", "Item 7" }, Labels());
+            Assert.Equal(3, TestHost.Find("Items").transform.childCount);
         }
     }
 }
