@@ -178,6 +178,11 @@ namespace Normerix.Tests
             Assert.Equal(0, chart.XColumn);
             Run(_host);
             Assert.Equal(new[] { "generator_classes", "readings_chart" }, Results);
+
+            _host.Run("click DashboardTab", "wait 0.5", "drag Row(Clone) AnomalyImage#2");
+            Assert.Contains("\"Description\"\n          Rows\n            Row(Clone) [image clear]\n              Cell(Clone) \"machine\"\n              Cell(Clone) \"a Generator of the station\"\n",
+                _host.Tree("Results").Replace("\r", ""));
+            Assert.Contains("AnomalyImage [picture 1600x900]", _host.Tree("AnomalyItem(Clone)#2"));
         }
 
         [Fact]

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Normerix.Analyser.Data;
 using Normerix.DragAndDrop;
+using PhotoSystem;
 using TMPro;
 using UnityEngine;
 
@@ -25,19 +26,25 @@ namespace Normerix.Analyser.UI
             Clear(headerContainer);
             Clear(rowsContainer);
 
-            List<string> columns = table.GetColumns();
+            List<string> columns = table.GetColumns().Except(new[] { "texture", "photoable" }).ToList();
             List<IList<object>> columnValues = columns.Select(column => table.DataFrame[column]).ToList();
-            List<TableEntryMetadata> meta = table.GetMeta();
+            // A dataset's rows keep their photo in "meta"; a model's table (ClassificationModel)
+            // has "texture" and "photoable" columns instead.
+            List<(Texture texture, PhotoableData photoable)> photos = table.DataFrame.Columns.Contains("meta")
+                ? table.GetMeta().Select(meta => ((Texture)meta.Photo.texture, meta.Photo.photoable)).ToList()
+                : table.DataFrame["texture"]
+                    .Zip(table.DataFrame["photoable"], (texture, photoable) => ((Texture)texture, (PhotoableData)photoable))
+                    .ToList();
 
             foreach (string column in columns)
                 AddCell(headerContainer, column);
 
-            for (int row = 0; row < meta.Count; row++)
+            for (int row = 0; row < photos.Count; row++)
             {
                 DndResultElement rowElement = Instantiate(rowPrefab, rowsContainer);
                 rowElement.SetDragHandler(dndDragHandler);
                 rowElement.SetPreviewsParent(dndPreviewsContainer);
-                rowElement.SetTargetPhotoable(meta[row].Photo.texture, meta[row].Photo.photoable);
+                rowElement.SetTargetPhotoable(photos[row].texture, photos[row].photoable);
 
                 foreach (IList<object> values in columnValues)
                 {
