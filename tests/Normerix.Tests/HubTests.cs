@@ -114,6 +114,12 @@ namespace Normerix.Tests
 
             _host.Run("click Sorting(Clone)/OptionsButton", "wait 1");
             Assert.DoesNotContain("InspectorPanel", _host.Tree("BlockInspector"));
+
+            // Before any run, a chart fed by drop nulls or merge has no table to edit yet.
+            PipelineTests.Place(_host, (3, -300, 200), (6, -300, -200), (5, 300, 200), (5, 300, -200));
+            PipelineTests.Link(_host, "DropNulls(Clone)/Out DrawChart(Clone)/In#1", "Merge(Clone)/Out DrawChart(Clone)/In#2");
+            foreach (var options in new[] { "DrawChart(Clone)/OptionsButton#1", "DrawChart(Clone)/OptionsButton#2" })
+                Assert.Contains("Подключите датасет, выполните пайплайн", _host.Run($"click {options}", "wait 1", "tree InspectorPanel", $"click {options}", "wait 1"));
         }
     }
 }

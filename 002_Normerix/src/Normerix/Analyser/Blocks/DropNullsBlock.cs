@@ -48,6 +48,6 @@ namespace Normerix.Analyser.Blocks
             SetExecutionStatus(ExecutionStatus.Completed);
         }
 
-        public bool ReadyProvide { get; } = true;
+        public bool ReadyProvide => Table != null;
     }
 }

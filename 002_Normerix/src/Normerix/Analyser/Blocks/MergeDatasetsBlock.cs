@@ -98,9 +98,6 @@ namespace Normerix.Analyser.Blocks
             await UniTask.CompletedTask;
         }
         
-        /// <summary>
-        /// Always reports ready, even before Table has a value.
-        /// </summary>
-        public bool ReadyProvide { get; } = true;
+        public bool ReadyProvide => Table != null;
     }
 }
