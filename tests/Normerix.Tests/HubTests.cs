@@ -112,6 +112,11 @@ namespace Normerix.Tests
             Assert.Equal(1, SortingType());
             Assert.Contains("[dropdown 1: По возрастанию]", _host.Tree("InspectorPanel"));
 
+            _host.Run("click AboutBlockButton", "wait 0.5", "click DashboardTab", "wait 0.5");
+            Assert.DoesNotContain("Block", _host.Tree("AnalyserHub")); // neither the inspector nor its about panel
+            _host.Run("click PipelinesTab", "click EditButton", "wait 0.5", "click BlocksButton", "wait 0.5");
+            Assert.Contains("[dropdown 1: По возрастанию]", _host.Tree("InspectorPanel"));
+
             _host.Run("click Sorting(Clone)/OptionsButton", "wait 1");
             Assert.DoesNotContain("InspectorPanel", _host.Tree("BlockInspector"));
 

@@ -78,7 +78,7 @@ namespace Normerix.Host.Scenes
 
             hub.Set("hubInterface", hubInterface.gameObject)
                 .Set("editorInterface", editorInterface.gameObject)
-                .Set("blockInspector", BuildBlockInspector(hubRoot, blocks))
+                .Set("blockInspector", BuildBlockInspector(hubRoot, editorInterface, blocks))
                 .Set("taskList", BuildTaskList(hubRoot))
                 .Set("tabsController", tabs)
                 .Set("DatasetsTab", datasetsTab)

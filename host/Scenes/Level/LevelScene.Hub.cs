@@ -226,9 +226,10 @@ namespace Normerix.Host.Scenes
         /// The block inspector: a side panel on the right with the block's field editors, the
         /// visualisation toggle and the About button, and the about panel it opens.
         /// </summary>
-        private static BlockInspector BuildBlockInspector(Transform hubRoot, Blocks blocks)
+        private static BlockInspector BuildBlockInspector(Transform hubRoot, Transform editorInterface, Blocks blocks)
         {
-            var root = Ui.Panel(hubRoot, "BlockInspector");
+            // The panels live in the editor's interface, so leaving the editor hides an open inspector.
+            var root = Ui.Panel(editorInterface, "BlockInspector");
             var panel = Ui.Rect(root, "InspectorPanel", Vector2.zero, new Vector2(400f, 800f));
             panel.anchorMin = panel.anchorMax = panel.pivot = new Vector2(1f, 0.5f);
             var sidePanel = root.gameObject.AddComponent<SidePanel>()
@@ -254,7 +255,7 @@ namespace Normerix.Host.Scenes
                     .Set("dropdown", Ui.Dropdown(dropdownRect, "Dropdown", null, new Vector2(0f, -15f))))
                 .Set("InfoText", info.AddComponent<InfoText>().Set("textField", (TMP_Text)Ui.Text(info.transform, "Text", string.Empty)));
 
-            var about = Ui.Rect(hubRoot, "AboutBlockPanel", Vector2.zero, new Vector2(1000f, 500f));
+            var about = Ui.Rect(editorInterface, "AboutBlockPanel", Vector2.zero, new Vector2(1000f, 500f));
             var aboutPanel = about.gameObject.AddComponent<AboutBlockPanel>()
                 .Set("aboutBlockMap", Scenes.Build.Asset<AboutBlockMap>("AboutBlockMap").Set("Items", new[]
                 {
