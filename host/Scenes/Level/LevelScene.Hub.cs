@@ -212,6 +212,13 @@ namespace Normerix.Host.Scenes
             return prefab.AddComponent<T>();
         }
 
+        /// <summary>
+        /// A dropdown editor prefab; the inspector and the visualisations each get their own.
+        /// </summary>
+        private static DropdownFieldEditor DropdownEditor() => EditorPrefab<DropdownFieldEditor>("DropdownField", out var rect)
+            .Set("titleField", Title(rect))
+            .Set("dropdown", Ui.Dropdown(rect, "Dropdown", null, new Vector2(0f, -15f)));
+
         private static TMP_Text Title(Transform rect, string text = "") => Ui.Text(rect, "Title", text, new Vector2(0f, 20f));
 
         private static T InputEditor<T>(string name) where T : MonoBehaviour
@@ -249,9 +256,7 @@ namespace Normerix.Host.Scenes
                 .Set("Boolean", EditorPrefab<BooleanFieldEditor>("BooleanField", out var boolRect)
                     .Set("titleField", Title(boolRect))
                     .Set("toggleField", Ui.Toggle(boolRect, "Toggle", false, new Vector2(0f, -15f))))
-                .Set("Dropdown", EditorPrefab<DropdownFieldEditor>("DropdownField", out var dropdownRect)
-                    .Set("titleField", Title(dropdownRect))
-                    .Set("dropdown", Ui.Dropdown(dropdownRect, "Dropdown", null, new Vector2(0f, -15f))))
+                .Set("Dropdown", DropdownEditor())
                 .Set("InfoText", info.AddComponent<InfoText>().Set("textField", (TMP_Text)Ui.Text(info.transform, "Text", string.Empty)));
 
             var about = Ui.Rect(hubRoot, "AboutBlockPanel", Vector2.zero, new Vector2(1000f, 500f));

@@ -124,7 +124,7 @@ namespace Normerix.Host.Scenes
 
         /// <summary>
         /// The previews a visualisation block builds: a table as text, an image with its picker
-        /// (the inspector's dropdown editor), a chart, or a fallback message.
+        /// (a dropdown editor as the inspector's), a chart, or a fallback message.
         /// </summary>
         private static void BuildPreviews(Level level)
         {
@@ -150,8 +150,7 @@ namespace Normerix.Host.Scenes
 
             prefabs.Set("DataFramePreview", table.GetComponent<DataFrameTextPreview>())
                 .Set("RawImagePreview", raw.GetComponent<RawImagePreview>())
-                .Set("Dropdown", level.HubCanvas.Find("AnalyserHub").GetComponent<Normerix.Analyser.UI.BlockInspector>()
-                    .Get<Normerix.Analyser.UI.BlockInspectorElements>("inspectorElements").Dropdown)
+                .Set("Dropdown", DropdownEditor())
                 .Set("FallbackPreview", fallback.GetComponent<FallbackPreview>())
                 .Set("LinearChartPreview", linear.GetComponent<LinearChartPreview>())
                 .Set("BoxPlotChartPreview", boxPlot.GetComponent<BoxPlotChartPreview>());
