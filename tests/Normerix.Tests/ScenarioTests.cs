@@ -103,7 +103,11 @@ namespace Normerix.Tests
                 "drag Start(Clone)/Out LoadTable(Clone)/In", "key ctrl+z", "wait 0.5");
             Assert.Contains("[link 1-Out -> 2-In]", _host.Tree("Connections"));
             Assert.Equal("3. Connect Start to Load table", Struck[^1]);
-            _host.Run("drag LoadTable(Clone)/Vis Viewport 300 -300", "drag BlockItem(Clone)#5 Viewport 300 150", "wait 0.5");
+            // The inspector rebuilds its editors on each open: open, close, open, then show the data.
+            _host.Run("click LoadTable(Clone)/OptionsButton", "wait 1", "click LoadTable(Clone)/OptionsButton", "wait 1",
+                "click LoadTable(Clone)/OptionsButton", "wait 1", "click VisualisationToggle(Clone)/Toggle", "wait 0.5");
+            Assert.Equal("4. Show the data of Load table", Struck[^1]);
+            _host.Run("drag BlockItem(Clone)#5 Viewport 300 150", "wait 0.5");
             Assert.Equal(5, Struck.Length);
 
             _host.Run("drag LoadTable(Clone)/Out DrawChart(Clone)/In");

@@ -42,7 +42,10 @@ namespace Normerix.Host.Scenes
             Id(level.Hud.Find("Quests").gameObject, "Quests");
             Id(System.Array.Find(level.Scope.scene.GetRootGameObjects(), g => g.name == "AnalyserTerminal"), "AnalyserTerminal");
             Id(hub, "AnalyserHub");
-            Id(hub.GetComponent<BlockInspector>().Get<Transform>("contentParent").gameObject, "BlockInspectorContent");
+            // The inspector builds its editors anew on each open; each copy registers the id again.
+            var elements = hub.GetComponent<BlockInspector>().Get<BlockInspectorElements>("inspectorElements");
+            Id(elements.Dropdown.gameObject, "InspectorDropdown");
+            Id(elements.VisualisationToggle.gameObject, "InspectorVisualisationToggle");
             Id(hub.GetComponentInChildren<NodeGraph.Graph>(true).Get<Transform>("nodesContainer").gameObject, "Nodes");
             var pipeline = level.Data.Lessons[0].Pipelines[0].Pipeline;
             foreach (var config in pipeline.BlocksList.BlockPrefabs)
@@ -97,8 +100,8 @@ namespace Normerix.Host.Scenes
                     On(new PlayScriptAction().Set("scriptObject", Script("InspectorTutorial",
                         Done(4, Trigger<AndTrigger>(("m_Triggers", new List<IScenarioTrigger>
                         {
-                            Trigger<DropdownSelectedTrigger>(("dropdownId", new ObjectIdReference("BlockInspectorContent"))),
-                            Trigger<ToggleTrigger>(("toggleId", new ObjectIdReference("BlockInspectorContent"))),
+                            Trigger<DropdownSelectedTrigger>(("dropdownId", new ObjectIdReference("InspectorDropdown"))),
+                            Trigger<ToggleTrigger>(("toggleId", new ObjectIdReference("InspectorVisualisationToggle"))),
                         }))))), Trigger<InspectorOpenedForBlockTrigger>(("targetBlockId", new ObjectIdReference("LoadTableBlock")))))),
                 Done(5, Trigger<ObjectRegisteredTrigger>(("objectId", new ObjectIdReference("DrawChartBlock")))),
                 // The chart's column editors show once its table has run; the lesson's chart result is a line chart.

@@ -4,9 +4,9 @@ using UnityEngine;
 namespace Normerix.UniqueId
 {
     /// <summary>
-    /// Registers its GameObject under an id. An inactive object registers at injection (it never
-    /// starts); an active one at Start, so an instantiated prefab is set up before triggers see it.
-    /// The object unregisters when destroyed.
+    /// Registers its GameObject under an id. An inactive object registers at injection (it may
+    /// never start); at Start every object registers anew, so triggers that found it inactive look
+    /// up its now active, set-up controls again. The object unregisters when destroyed.
     /// </summary>
     public class ObjectId : MonoBehaviour
     {
@@ -24,6 +24,7 @@ namespace Normerix.UniqueId
 
         private void Start()
         {
+            _repository.Unregister(id, gameObject);
             _repository.Register(id, gameObject);
         }
 
