@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Color (engine not shipped): RGBA float colour with Unity's constants and HSV conversion.
+// Stand-in for Unity's UnityEngine.Color (engine not shipped): RGBA float colour with Unity's constants.
 using System;
 using System.Globalization;
 
@@ -16,111 +16,17 @@ namespace UnityEngine
         public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
         public Color(float r, float g, float b) : this(r, g, b, 1f) { }
 
-        public float this[int index]
-        {
-            get => index switch { 0 => r, 1 => g, 2 => b, 3 => a, _ => throw new IndexOutOfRangeException("Invalid Color index(" + index + ")!") };
-            set
-            {
-                switch (index)
-                {
-                    case 0: r = value; break;
-                    case 1: g = value; break;
-                    case 2: b = value; break;
-                    case 3: a = value; break;
-                    default: throw new IndexOutOfRangeException("Invalid Color index(" + index + ")!");
-                }
-            }
-        }
-
         public static Color red => new(1f, 0f, 0f, 1f);
         public static Color green => new(0f, 1f, 0f, 1f);
         public static Color blue => new(0f, 0f, 1f, 1f);
         public static Color white => new(1f, 1f, 1f, 1f);
         public static Color black => new(0f, 0f, 0f, 1f);
         public static Color yellow => new(1f, 0.92156863f, 0.015686275f, 1f);
-        public static Color cyan => new(0f, 1f, 1f, 1f);
-        public static Color magenta => new(1f, 0f, 1f, 1f);
-        public static Color gray => new(0.5f, 0.5f, 0.5f, 1f);
         public static Color grey => new(0.5f, 0.5f, 0.5f, 1f);
         public static Color clear => new(0f, 0f, 0f, 0f);
 
-        public float grayscale => 0.299f * r + 0.587f * g + 0.114f * b;
-        public float maxColorComponent => Math.Max(Math.Max(r, g), b);
-
-        public static Color Lerp(Color a, Color b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
         public static Color LerpUnclamped(Color a, Color b, float t) =>
             new(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
-
-        public static Color HSVToRGB(float H, float S, float V) => HSVToRGB(H, S, V, true);
-
-        /// <summary>Hue, saturation and value in 0..1 to an opaque RGB colour; hdr=false clamps the channels to 0..1.</summary>
-        public static Color HSVToRGB(float H, float S, float V, bool hdr)
-        {
-            Color c = white;
-            if (S == 0f)
-            {
-                c.r = c.g = c.b = V;
-            }
-            else if (V == 0f)
-            {
-                c.r = c.g = c.b = 0f;
-            }
-            else
-            {
-                float h = (H - (float)Math.Floor(H)) * 6f;
-                int sector = (int)Math.Floor(h);
-                float f = h - sector;
-                float p = V * (1f - S);
-                float q = V * (1f - S * f);
-                float t = V * (1f - S * (1f - f));
-                switch (sector % 6)
-                {
-                    case 0: c.r = V; c.g = t; c.b = p; break;
-                    case 1: c.r = q; c.g = V; c.b = p; break;
-                    case 2: c.r = p; c.g = V; c.b = t; break;
-                    case 3: c.r = p; c.g = q; c.b = V; break;
-                    case 4: c.r = t; c.g = p; c.b = V; break;
-                    default: c.r = V; c.g = p; c.b = q; break;
-                }
-                if (!hdr)
-                {
-                    c.r = Mathf.Clamp01(c.r);
-                    c.g = Mathf.Clamp01(c.g);
-                    c.b = Mathf.Clamp01(c.b);
-                }
-            }
-            return c;
-        }
-
-        /// <summary>RGB to hue, saturation and value, each 0..1.</summary>
-        public static void RGBToHSV(Color rgbColor, out float H, out float S, out float V)
-        {
-            float max = Math.Max(rgbColor.r, Math.Max(rgbColor.g, rgbColor.b));
-            float min = Math.Min(rgbColor.r, Math.Min(rgbColor.g, rgbColor.b));
-            float delta = max - min;
-            V = max;
-            if (delta <= 0f || max <= 0f)
-            {
-                H = 0f;
-                S = 0f;
-                return;
-            }
-            S = delta / max;
-            float h;
-            if (rgbColor.r >= max) h = (rgbColor.g - rgbColor.b) / delta;
-            else if (rgbColor.g >= max) h = 2f + (rgbColor.b - rgbColor.r) / delta;
-            else h = 4f + (rgbColor.r - rgbColor.g) / delta;
-            h /= 6f;
-            if (h < 0f) h += 1f;
-            H = h;
-        }
-
-        public static Color operator +(Color a, Color b) => new(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a);
-        public static Color operator -(Color a, Color b) => new(a.r - b.r, a.g - b.g, a.b - b.b, a.a - b.a);
-        public static Color operator *(Color a, Color b) => new(a.r * b.r, a.g * b.g, a.b * b.b, a.a * b.a);
-        public static Color operator *(Color a, float b) => new(a.r * b, a.g * b, a.b * b, a.a * b);
-        public static Color operator *(float b, Color a) => new(a.r * b, a.g * b, a.b * b, a.a * b);
-        public static Color operator /(Color a, float b) => new(a.r / b, a.g / b, a.b / b, a.a / b);
 
         public static bool operator ==(Color lhs, Color rhs) => (Vector4)lhs == (Vector4)rhs;
         public static bool operator !=(Color lhs, Color rhs) => !(lhs == rhs);

@@ -13,19 +13,7 @@ namespace UnityEngine
         public float m02, m12, m22, m32;
         public float m03, m13, m23, m33;
 
-        public Matrix4x4(Vector4 column0, Vector4 column1, Vector4 column2, Vector4 column3)
-        {
-            m00 = column0.x; m10 = column0.y; m20 = column0.z; m30 = column0.w;
-            m01 = column1.x; m11 = column1.y; m21 = column1.z; m31 = column1.w;
-            m02 = column2.x; m12 = column2.y; m22 = column2.z; m32 = column2.w;
-            m03 = column3.x; m13 = column3.y; m23 = column3.z; m33 = column3.w;
-        }
-
         public static Matrix4x4 zero => default;
-
-        public static Matrix4x4 identity => new(
-            new Vector4(1f, 0f, 0f, 0f), new Vector4(0f, 1f, 0f, 0f),
-            new Vector4(0f, 0f, 1f, 0f), new Vector4(0f, 0f, 0f, 1f));
 
         /// <summary>Element by column-major index (row + column * 4).</summary>
         public float this[int index]
@@ -70,18 +58,6 @@ namespace UnityEngine
         }
 
         public Vector4 GetColumn(int index) => new(this[0, index], this[1, index], this[2, index], this[3, index]);
-        public Vector4 GetRow(int index) => new(this[index, 0], this[index, 1], this[index, 2], this[index, 3]);
-        public Vector3 GetPosition() => new(m03, m13, m23);
-
-        public void SetColumn(int index, Vector4 column)
-        {
-            this[0, index] = column.x; this[1, index] = column.y; this[2, index] = column.z; this[3, index] = column.w;
-        }
-
-        public void SetRow(int index, Vector4 row)
-        {
-            this[index, 0] = row.x; this[index, 1] = row.y; this[index, 2] = row.z; this[index, 3] = row.w;
-        }
 
         public static Matrix4x4 operator *(Matrix4x4 lhs, Matrix4x4 rhs)
         {
@@ -97,12 +73,6 @@ namespace UnityEngine
             lhs.m10 * v.x + lhs.m11 * v.y + lhs.m12 * v.z + lhs.m13 * v.w,
             lhs.m20 * v.x + lhs.m21 * v.y + lhs.m22 * v.z + lhs.m23 * v.w,
             lhs.m30 * v.x + lhs.m31 * v.y + lhs.m32 * v.z + lhs.m33 * v.w);
-
-        public static bool operator ==(Matrix4x4 lhs, Matrix4x4 rhs) =>
-            lhs.GetColumn(0) == rhs.GetColumn(0) && lhs.GetColumn(1) == rhs.GetColumn(1) &&
-            lhs.GetColumn(2) == rhs.GetColumn(2) && lhs.GetColumn(3) == rhs.GetColumn(3);
-
-        public static bool operator !=(Matrix4x4 lhs, Matrix4x4 rhs) => !(lhs == rhs);
 
         /// <summary>Transforms a position, with the projective divide.</summary>
         public Vector3 MultiplyPoint(Vector3 p)
@@ -126,13 +96,6 @@ namespace UnityEngine
             m00 * v.x + m01 * v.y + m02 * v.z,
             m10 * v.x + m11 * v.y + m12 * v.z,
             m20 * v.x + m21 * v.y + m22 * v.z);
-
-        public static Matrix4x4 Translate(Vector3 vector)
-        {
-            Matrix4x4 m = identity;
-            m.m03 = vector.x; m.m13 = vector.y; m.m23 = vector.z;
-            return m;
-        }
 
         public static Matrix4x4 Scale(Vector3 vector)
         {
@@ -166,8 +129,6 @@ namespace UnityEngine
             return m;
         }
 
-        public void SetTRS(Vector3 pos, Quaternion q, Vector3 s) => this = TRS(pos, q, s);
-
         /// <summary>OpenGL-style perspective projection (view space looks down -Z, clip z in -1..1); fov is vertical, in degrees.</summary>
         public static Matrix4x4 Perspective(float fov, float aspect, float zNear, float zFar)
         {
@@ -180,57 +141,6 @@ namespace UnityEngine
             m.m23 = 2f * zFar * zNear / depth;
             m.m32 = -1f;
             return m;
-        }
-
-        /// <summary>OpenGL-style orthographic projection.</summary>
-        public static Matrix4x4 Ortho(float left, float right, float bottom, float top, float zNear, float zFar)
-        {
-            Matrix4x4 m = identity;
-            m.m00 = 2f / (right - left);
-            m.m11 = 2f / (top - bottom);
-            m.m22 = -2f / (zFar - zNear);
-            m.m03 = -(right + left) / (right - left);
-            m.m13 = -(top + bottom) / (top - bottom);
-            m.m23 = -(zFar + zNear) / (zFar - zNear);
-            return m;
-        }
-
-        public Matrix4x4 transpose
-        {
-            get
-            {
-                Matrix4x4 t = default;
-                for (int r = 0; r < 4; r++)
-                    for (int c = 0; c < 4; c++)
-                        t[r, c] = this[c, r];
-                return t;
-            }
-        }
-
-        /// <summary>Rotation part of a TRS matrix.</summary>
-        public Quaternion rotation
-        {
-            get
-            {
-                Vector3 r = new Vector3(m00, m10, m20).normalized;
-                Vector3 u = new Vector3(m01, m11, m21).normalized;
-                Vector3 f = new Vector3(m02, m12, m22).normalized;
-                if (Vector3.Dot(Vector3.Cross(r, u), f) < 0f) r = -r; // mirrored scale
-                return Quaternion.FromBasis(r, u, f);
-            }
-        }
-
-        public Vector3 lossyScale => new(
-            new Vector3(m00, m10, m20).magnitude, new Vector3(m01, m11, m21).magnitude, new Vector3(m02, m12, m22).magnitude);
-
-        public float determinant
-        {
-            get
-            {
-                Cofactors(out double s0, out double s1, out double s2, out double s3, out double s4, out double s5,
-                          out double c0, out double c1, out double c2, out double c3, out double c4, out double c5);
-                return (float)(s0 * c5 - s1 * c4 + s2 * c3 + s3 * c2 - s4 * c1 + s5 * c0);
-            }
         }
 
         /// <summary>The inverse matrix; zero when the matrix is singular.</summary>
@@ -268,10 +178,7 @@ namespace UnityEngine
             }
         }
 
-        public static Matrix4x4 Inverse(Matrix4x4 m) => m.inverse;
-        public static Matrix4x4 Transpose(Matrix4x4 m) => m.transpose;
-
-        // 2x2 minors of the top two rows (s) and bottom two rows (c), shared by determinant and inverse.
+        // 2x2 minors of the top two rows (s) and bottom two rows (c), used by inverse.
         private void Cofactors(out double s0, out double s1, out double s2, out double s3, out double s4, out double s5,
                                out double c0, out double c1, out double c2, out double c3, out double c4, out double c5)
         {
