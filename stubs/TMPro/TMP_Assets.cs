@@ -5,7 +5,6 @@ namespace TMPro
 {
     public abstract class TMP_Asset : ScriptableObject
     {
-        public Material material;
     }
 
     public class TMP_FontAsset : TMP_Asset

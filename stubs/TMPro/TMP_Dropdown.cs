@@ -11,7 +11,7 @@ using UnityEngine.UI;
 
 namespace TMPro
 {
-    public class TMP_Dropdown : Selectable, IPointerClickHandler, ISubmitHandler, ICancelHandler
+    public class TMP_Dropdown : Selectable, IPointerClickHandler
     {
         [Serializable]
         public class OptionData
@@ -34,11 +34,9 @@ namespace TMPro
 
             public OptionData(string text, Sprite image, Color color) : this(text, image) => m_Color = color;
 
-            public string text { get => m_Text; set => m_Text = value; }
+            public string text => m_Text;
 
-            public Sprite image { get => m_Image; set => m_Image = value; }
-
-            public Color color { get => m_Color; set => m_Color = value; }
+            public Sprite image => m_Image;
         }
 
         [Serializable]
@@ -46,54 +44,28 @@ namespace TMPro
         {
             [SerializeField] private List<OptionData> m_Options = new();
 
-            public List<OptionData> options { get => m_Options; set => m_Options = value; }
+            public List<OptionData> options => m_Options;
         }
 
         [Serializable]
         public class DropdownEvent : UnityEvent<int> { }
 
-        [SerializeField] private RectTransform m_Template;
         [SerializeField] private TMP_Text m_CaptionText;
         [SerializeField] private Image m_CaptionImage;
         [SerializeField] private Graphic m_Placeholder;
-        [SerializeField] private TMP_Text m_ItemText;
-        [SerializeField] private Image m_ItemImage;
         [SerializeField] private int m_Value;
         [SerializeField] private OptionDataList m_Options = new();
         [SerializeField] private DropdownEvent m_OnValueChanged = new();
-        [SerializeField] private float m_AlphaFadeSpeed = 0.15f;
 
         private bool _expanded;
 
-        public RectTransform template { get => m_Template; set => m_Template = value; }
-
         public TMP_Text captionText { get => m_CaptionText; set { m_CaptionText = value; RefreshShownValue(); } }
 
-        public Image captionImage { get => m_CaptionImage; set { m_CaptionImage = value; RefreshShownValue(); } }
+        public List<OptionData> options => m_Options.options;
 
-        public Graphic placeholder { get => m_Placeholder; set { m_Placeholder = value; RefreshShownValue(); } }
-
-        public TMP_Text itemText { get => m_ItemText; set => m_ItemText = value; }
-
-        public Image itemImage { get => m_ItemImage; set => m_ItemImage = value; }
-
-        public float alphaFadeSpeed { get => m_AlphaFadeSpeed; set => m_AlphaFadeSpeed = value; }
-
-        public List<OptionData> options
-        {
-            get => m_Options.options;
-            set
-            {
-                m_Options.options = value;
-                RefreshShownValue();
-            }
-        }
-
-        public DropdownEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
+        public DropdownEvent onValueChanged => m_OnValueChanged;
 
         public int value { get => m_Value; set => Set(value, true); }
-
-        public bool IsExpanded => _expanded;
 
         public void SetValueWithoutNotify(int input) => Set(input, false);
 
@@ -158,12 +130,6 @@ namespace TMPro
                 _expanded = true;
         }
 
-        public void Hide() => _expanded = false;
-
         public virtual void OnPointerClick(PointerEventData eventData) => Show();
-
-        public virtual void OnSubmit(BaseEventData eventData) => Show();
-
-        public virtual void OnCancel(BaseEventData eventData) => Hide();
     }
 }

@@ -9,7 +9,7 @@ using UnityEngine.UI;
 
 namespace TMPro
 {
-    public class TMP_InputField : Selectable, IPointerClickHandler, ISubmitHandler, ICancelHandler
+    public class TMP_InputField : Selectable, IPointerClickHandler
     {
         public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
 
@@ -32,7 +32,6 @@ namespace TMPro
 
         [SerializeField] protected TMP_Text m_TextComponent;
         [SerializeField] protected Graphic m_Placeholder;
-        [SerializeField] protected RectTransform m_TextViewport;
         [SerializeField] private ContentType m_ContentType = ContentType.Standard;
         [SerializeField] private InputType m_InputType = InputType.Standard;
         [SerializeField] private CharacterValidation m_CharacterValidation = CharacterValidation.None;
@@ -52,47 +51,11 @@ namespace TMPro
 
         public TMP_Text textComponent { get => m_TextComponent; set { m_TextComponent = value; UpdateLabel(); } }
 
-        public Graphic placeholder { get => m_Placeholder; set { m_Placeholder = value; UpdateLabel(); } }
+        public OnChangeEvent onValueChanged => m_OnValueChanged;
 
-        public RectTransform textViewport { get => m_TextViewport; set => m_TextViewport = value; }
+        public SubmitEvent onEndEdit => m_OnEndEdit;
 
-        public OnChangeEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
-
-        public SubmitEvent onEndEdit { get => m_OnEndEdit; set => m_OnEndEdit = value; }
-
-        public SubmitEvent onSubmit { get => m_OnSubmit; set => m_OnSubmit = value; }
-
-        public SelectionEvent onSelect { get => m_OnSelect; set => m_OnSelect = value; }
-
-        public SelectionEvent onDeselect { get => m_OnDeselect; set => m_OnDeselect = value; }
-
-        public OnValidateInput onValidateInput { get; set; }
-
-        public int characterLimit { get => m_CharacterLimit; set => m_CharacterLimit = Math.Max(0, value); }
-
-        public bool readOnly { get => m_ReadOnly; set => m_ReadOnly = value; }
-
-        public bool onFocusSelectAll { get => m_OnFocusSelectAll; set => m_OnFocusSelectAll = value; }
-
-        public char asteriskChar { get => m_AsteriskChar; set { m_AsteriskChar = value; UpdateLabel(); } }
-
-        public bool isFocused => _focused;
-
-        public InputType inputType { get => m_InputType; set { m_InputType = value; m_ContentType = ContentType.Custom; UpdateLabel(); } }
-
-        public LineType lineType { get => m_LineType; set { m_LineType = value; m_ContentType = ContentType.Custom; } }
-
-        public bool multiLine => m_LineType != LineType.SingleLine;
-
-        public CharacterValidation characterValidation
-        {
-            get => m_CharacterValidation;
-            set
-            {
-                m_CharacterValidation = value;
-                m_ContentType = ContentType.Custom;
-            }
-        }
+        public OnValidateInput onValidateInput { get; }
 
         /// <summary>A content type sets the validation, line type and input type that go with it.</summary>
         public ContentType contentType
@@ -123,7 +86,7 @@ namespace TMPro
         }
 
         /// <summary>Setting a different text fires onValueChanged (cut to the character limit).</summary>
-        public string text { get => m_Text; set => SetText(value, true); }
+        public string text => m_Text;
 
         public void SetTextWithoutNotify(string input) => SetText(input, false);
 
@@ -196,21 +159,6 @@ namespace TMPro
             if (eventData.button == PointerEventData.InputButton.Left)
                 ActivateInputField();
         }
-
-        public virtual void OnSubmit(BaseEventData eventData)
-        {
-            if (!IsActive() || !IsInteractable())
-                return;
-            if (!_focused)
-            {
-                ActivateInputField();
-                return;
-            }
-            m_OnSubmit.Invoke(m_Text);
-            DeactivateInputField();
-        }
-
-        public virtual void OnCancel(BaseEventData eventData) => DeactivateInputField();
 
         /// <summary>Whether a typed character may go at <paramref name="pos"/> of <paramref name="current"/>.</summary>
         private char Validate(string current, int pos, char c)

@@ -1,5 +1,5 @@
-// Stand-in for TextMesh Pro's TMP_Text, TextMeshProUGUI and TextMeshPro (package not served): the text
-// and its font settings; preferred sizes and text info are estimated from length and font size (no
+// Stand-in for TextMesh Pro's TMP_Text and TextMeshProUGUI (package not served): the text
+// and its font settings; preferred sizes are estimated from length and font size (no
 // glyphs are laid out, nothing is drawn).
 using System;
 using System.Globalization;
@@ -28,46 +28,18 @@ namespace TMPro
         Converted = 65535,
     }
 
-    public enum TextOverflowModes { Overflow = 0, Ellipsis = 1, Masking = 2, Truncate = 3, ScrollRect = 4, Page = 5, Linked = 6 }
-
-    /// <summary>Counts of the text as shown (rich-text tags removed).</summary>
-    public class TMP_TextInfo
-    {
-        public TMP_Text textComponent;
-        public int characterCount;
-        public int spaceCount;
-        public int wordCount;
-        public int lineCount;
-        public int pageCount = 1;
-
-        public TMP_TextInfo() { }
-
-        public TMP_TextInfo(TMP_Text textComponent) => this.textComponent = textComponent;
-    }
-
     public abstract class TMP_Text : MaskableGraphic
     {
         private static readonly Regex FormatItem = new(@"\{(\d+)(?::([^}]*))?\}");
 
-        [TextArea(5, 10)] [SerializeField] protected string m_text = string.Empty;
+        [SerializeField] protected string m_text = string.Empty;
         [SerializeField] protected TMP_FontAsset m_fontAsset;
         [SerializeField] protected float m_fontSize = 36f;
-        [SerializeField] protected float m_fontSizeMin = 18f;
-        [SerializeField] protected float m_fontSizeMax = 72f;
-        [SerializeField] protected bool m_enableAutoSizing;
         [SerializeField] protected FontStyles m_fontStyle = FontStyles.Normal;
         [SerializeField] protected TextAlignmentOptions m_textAlignment = TextAlignmentOptions.TopLeft;
         [SerializeField] protected bool m_isRichText = true;
         [SerializeField] protected bool m_enableWordWrapping = true;
-        [SerializeField] protected TextOverflowModes m_overflowMode = TextOverflowModes.Overflow;
-        [SerializeField] protected int m_maxVisibleCharacters = 99999;
-        [SerializeField] protected int m_maxVisibleLines = 99999;
-        [SerializeField] protected float m_characterSpacing;
-        [SerializeField] protected float m_lineSpacing;
         [SerializeField] protected Vector4 m_margin;
-        [SerializeField] protected bool m_isRightToLeft;
-
-        private TMP_TextInfo _textInfo;
 
         public virtual string text { get => m_text; set => m_text = value; }
 
@@ -100,69 +72,15 @@ namespace TMPro
             });
         }
 
-        public float alpha
-        {
-            get => color.a;
-            set
-            {
-                var c = color;
-                c.a = value;
-                color = c;
-            }
-        }
-
         public TMP_FontAsset font { get => m_fontAsset; set => m_fontAsset = value; }
 
         public float fontSize { get => m_fontSize; set => m_fontSize = value; }
-
-        public float fontSizeMin { get => m_fontSizeMin; set => m_fontSizeMin = value; }
-
-        public float fontSizeMax { get => m_fontSizeMax; set => m_fontSizeMax = value; }
-
-        public bool enableAutoSizing { get => m_enableAutoSizing; set => m_enableAutoSizing = value; }
 
         public FontStyles fontStyle { get => m_fontStyle; set => m_fontStyle = value; }
 
         public TextAlignmentOptions alignment { get => m_textAlignment; set => m_textAlignment = value; }
 
-        public bool richText { get => m_isRichText; set => m_isRichText = value; }
-
         public bool enableWordWrapping { get => m_enableWordWrapping; set => m_enableWordWrapping = value; }
-
-        public TextOverflowModes overflowMode { get => m_overflowMode; set => m_overflowMode = value; }
-
-        public int maxVisibleCharacters { get => m_maxVisibleCharacters; set => m_maxVisibleCharacters = value; }
-
-        public int maxVisibleLines { get => m_maxVisibleLines; set => m_maxVisibleLines = value; }
-
-        public float characterSpacing { get => m_characterSpacing; set => m_characterSpacing = value; }
-
-        public float lineSpacing { get => m_lineSpacing; set => m_lineSpacing = value; }
-
-        public Vector4 margin { get => m_margin; set => m_margin = value; }
-
-        public bool isRightToLeftText { get => m_isRightToLeft; set => m_isRightToLeft = value; }
-
-        /// <summary>The text with rich-text tags removed (when rich text is on).</summary>
-        public string GetParsedText() => m_isRichText ? TextEstimate.StripTags(m_text) : m_text ?? string.Empty;
-
-        public TMP_TextInfo textInfo
-        {
-            get
-            {
-                _textInfo ??= new TMP_TextInfo(this);
-                var parsed = GetParsedText();
-                _textInfo.characterCount = parsed.Length;
-                _textInfo.spaceCount = parsed.Split(' ').Length - 1;
-                _textInfo.wordCount = parsed.Split((char[])null, StringSplitOptions.RemoveEmptyEntries).Length;
-                _textInfo.lineCount = parsed.Length == 0 ? 0 : Mathf.RoundToInt(Estimate(WrapWidth).y / LineHeight);
-                return _textInfo;
-            }
-        }
-
-        public void ForceMeshUpdate(bool ignoreActiveState = false, bool forceTextReparsing = false) { }
-
-        private float LineHeight => m_fontSize * 1.2f;
 
         private float WrapWidth => m_enableWordWrapping && rectTransform != null ? rectTransform.rect.width - m_margin.x - m_margin.z : 0f;
 
@@ -171,36 +89,11 @@ namespace TMPro
         private Vector2 Estimate(string value, float width) =>
             TextEstimate.Size(value, m_fontSize, m_isRichText, m_enableWordWrapping, width);
 
-        public Vector2 GetPreferredValues() => GetPreferredValues(m_text);
-
-        public Vector2 GetPreferredValues(string value) => Estimate(value, 0f) + new Vector2(m_margin.x + m_margin.z, m_margin.y + m_margin.w);
-
-        public Vector2 GetPreferredValues(float width, float height) => GetPreferredValues(m_text, width, height);
-
-        public Vector2 GetPreferredValues(string value, float width, float height) =>
-            Estimate(value, width) + new Vector2(m_margin.x + m_margin.z, m_margin.y + m_margin.w);
-
         public virtual float preferredWidth => Estimate(0f).x + m_margin.x + m_margin.z;
 
         public virtual float preferredHeight => Estimate(WrapWidth).y + m_margin.y + m_margin.w;
 
-        /// <summary>Whether the estimated text is taller (or, unwrapped, wider) than its rect.</summary>
-        public bool isTextOverflowing
-        {
-            get
-            {
-                if (rectTransform == null)
-                    return false;
-                var r = rectTransform.rect;
-                return preferredHeight > r.height + 0.01f || (!m_enableWordWrapping && preferredWidth > r.width + 0.01f);
-            }
-        }
-
         // ILayoutElement (declared by the concrete text components).
-        public virtual void CalculateLayoutInputHorizontal() { }
-
-        public virtual void CalculateLayoutInputVertical() { }
-
         public virtual float minWidth => 0f;
 
         public virtual float flexibleWidth => -1f;
@@ -216,7 +109,30 @@ namespace TMPro
     {
     }
 
-    public class TextMeshPro : TMP_Text, ILayoutElement
+    /// <summary>Rough text metrics: glyphs half an em wide, lines 1.2 em high, rich-text tags not counted.</summary>
+    internal static class TextEstimate
     {
+        private static readonly System.Text.RegularExpressions.Regex Tag = new("<[^<>]*>");
+
+        public static string StripTags(string text) => string.IsNullOrEmpty(text) ? string.Empty : Tag.Replace(text, string.Empty);
+
+        public static Vector2 Size(string text, float fontSize, bool richText, bool wrap, float width, float lineSpacing = 1f)
+        {
+            var visible = richText ? StripTags(text) : text ?? string.Empty;
+            if (visible.Length == 0)
+                return Vector2.zero;
+            var glyph = fontSize * 0.5f;
+            var widest = 0f;
+            var lines = 0;
+            foreach (var line in visible.Replace("\r", string.Empty).Split('\n'))
+            {
+                var w = line.Length * glyph;
+                widest = Mathf.Max(widest, w);
+                lines += wrap && width > glyph ? Mathf.Max(1, Mathf.CeilToInt(w / width)) : 1;
+            }
+            if (wrap && width > glyph)
+                widest = Mathf.Min(widest, width);
+            return new Vector2(widest, lines * fontSize * 1.2f * lineSpacing);
+        }
     }
 }

@@ -9,11 +9,7 @@ namespace UnityEngine.EventSystems
     {
         protected bool m_Used;
 
-        public virtual bool used => m_Used;
-
         public virtual void Reset() => m_Used = false;
-
-        public virtual void Use() => m_Used = true;
     }
 
     public class BaseEventData : AbstractEventData
@@ -21,16 +17,6 @@ namespace UnityEngine.EventSystems
         internal EventSystem EventSystemRef;
 
         public BaseEventData(EventSystem eventSystem) => EventSystemRef = eventSystem;
-
-        public GameObject selectedObject
-        {
-            get => EventSystemRef != null ? EventSystemRef.currentSelectedGameObject : null;
-            set
-            {
-                if (EventSystemRef != null)
-                    EventSystemRef.SetSelectedGameObject(value, this);
-            }
-        }
     }
 
     /// <summary>What a raycast hit: the object, where, and how it sorts against other hits.</summary>
@@ -53,16 +39,12 @@ namespace UnityEngine.EventSystems
 
         public bool isValid => m_GameObject != null;
 
-        public void Clear() => this = default;
-
         public override string ToString() => isValid ? $"Name: {m_GameObject}\nscreenPosition: {screenPosition}\ndepth: {depth}" : string.Empty;
     }
 
     public class PointerEventData : BaseEventData
     {
         public enum InputButton { Left = 0, Right = 1, Middle = 2 }
-
-        public enum FramePressState { Pressed, Released, PressedAndReleased, NotChanged }
 
         private GameObject _pointerPress;
 
@@ -87,8 +69,6 @@ namespace UnityEngine.EventSystems
 
         public bool eligibleForClick { get; set; }
 
-        public int pointerId { get; set; } = -1;
-
         public Vector2 position { get; set; }
 
         public Vector2 delta { get; set; }
@@ -107,10 +87,6 @@ namespace UnityEngine.EventSystems
 
         public InputButton button { get; set; }
 
-        public Camera enterEventCamera => pointerCurrentRaycast.module != null ? pointerCurrentRaycast.module.eventCamera : null;
-
-        public Camera pressEventCamera => pointerPressRaycast.module != null ? pointerPressRaycast.module.eventCamera : null;
-
         public GameObject pointerPress
         {
             get => _pointerPress;
@@ -122,10 +98,6 @@ namespace UnityEngine.EventSystems
                 _pointerPress = value;
             }
         }
-
-        public bool IsPointerMoving() => delta.sqrMagnitude > 0f;
-
-        public bool IsScrolling() => scrollDelta.sqrMagnitude > 0f;
 
         public override string ToString()
         {

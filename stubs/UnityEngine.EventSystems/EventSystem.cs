@@ -8,8 +8,6 @@ namespace UnityEngine.EventSystems
     {
         private static readonly List<EventSystem> _systems = new();
 
-        [SerializeField] private GameObject m_FirstSelected;
-        [SerializeField] private bool m_sendNavigationEvents = true;
         [SerializeField] private int m_DragThreshold = 10;
 
         private GameObject _currentSelected;
@@ -18,29 +16,13 @@ namespace UnityEngine.EventSystems
         static EventSystem() => UI.UIFrame.EnsureHooks();
 
         /// <summary>The first enabled event system (or the one made current).</summary>
-        public static EventSystem current
-        {
-            get => _systems.Count > 0 ? _systems[0] : null;
-            set
-            {
-                if (value == null || !_systems.Contains(value))
-                    return;
-                _systems.Remove(value);
-                _systems.Insert(0, value);
-            }
-        }
-
-        public GameObject firstSelectedGameObject { get => m_FirstSelected; set => m_FirstSelected = value; }
+        public static EventSystem current => _systems.Count > 0 ? _systems[0] : null;
 
         public GameObject currentSelectedGameObject => _currentSelected;
 
-        public bool sendNavigationEvents { get => m_sendNavigationEvents; set => m_sendNavigationEvents = value; }
-
-        public int pixelDragThreshold { get => m_DragThreshold; set => m_DragThreshold = value; }
+        public int pixelDragThreshold => m_DragThreshold;
 
         public bool alreadySelecting => _selecting;
-
-        public bool isFocused => true;
 
         public void SetSelectedGameObject(GameObject selected) => SetSelectedGameObject(selected, new BaseEventData(this));
 
@@ -73,11 +55,6 @@ namespace UnityEngine.EventSystems
             raycastResults.Clear();
             UIRaycast.Raycast(eventData.position, raycastResults);
         }
-
-        /// <summary>Whether the (simulated) pointer is over a UI object.</summary>
-        public bool IsPointerOverGameObject() => SimulatedPointer.HoveredObject != null;
-
-        public bool IsPointerOverGameObject(int pointerId) => IsPointerOverGameObject();
 
         protected override void OnEnable()
         {

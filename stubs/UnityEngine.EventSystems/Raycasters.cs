@@ -1,18 +1,12 @@
 // Stand-in for Unity's BaseRaycaster and UnityEngine.UI.GraphicRaycaster (engine not shipped). The
 // stand-in's event system raycasts every canvas's graphics itself, so these only mark a canvas as
-// Unity's scenes do and carry their settings.
+// Unity's scenes do.
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
 {
     public abstract class BaseRaycaster : UIBehaviour
     {
-        public virtual Camera eventCamera => null;
-
-        public virtual int sortOrderPriority => int.MinValue;
-
-        public virtual int renderOrderPriority => int.MinValue;
-
         public abstract void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList);
     }
 }
@@ -24,15 +18,6 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(Canvas))]
     public class GraphicRaycaster : BaseRaycaster
     {
-        public enum BlockingObjects { None, TwoD, ThreeD, All }
-
-        [SerializeField] private bool m_IgnoreReversedGraphics = true;
-        [SerializeField] private BlockingObjects m_BlockingObjects = BlockingObjects.None;
-
-        public bool ignoreReversedGraphics { get => m_IgnoreReversedGraphics; set => m_IgnoreReversedGraphics = value; }
-
-        public BlockingObjects blockingObjects { get => m_BlockingObjects; set => m_BlockingObjects = value; }
-
         /// <summary>Hits of this raycaster's canvas at the event's position, topmost first.</summary>
         public override void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
         {

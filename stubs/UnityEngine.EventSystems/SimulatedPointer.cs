@@ -24,9 +24,6 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        /// <summary>The object the pointer is over, or null.</summary>
-        public static GameObject HoveredObject => _data != null && _data.pointerEnter != null ? _data.pointerEnter : null;
-
         internal static void ResetState() => _data = null;
 
         /// <summary>

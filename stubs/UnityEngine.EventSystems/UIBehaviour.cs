@@ -22,7 +22,5 @@ namespace UnityEngine.EventSystems
         protected virtual void OnTransformParentChanged() { }
 
         protected virtual void OnCanvasGroupChanged() { }
-
-        protected virtual void OnCanvasHierarchyChanged() { }
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in for Unity's UnityEngine.UI.Graphic and MaskableGraphic (engine not shipped): colour,
-// material and raycast target of a UI element. Nothing is drawn: values hold, dirty calls are no-ops.
+// Stand-in for Unity's UnityEngine.UI.Graphic and MaskableGraphic (engine not shipped): colour
+// and raycast target of a UI element. Nothing is drawn: values hold.
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
 
@@ -10,10 +10,8 @@ namespace UnityEngine.UI
     {
         internal static readonly List<Graphic> Enabled = new();
 
-        [SerializeField] protected Material m_Material;
         [SerializeField] private Color m_Color = Color.white;
         [SerializeField] private bool m_RaycastTarget = true;
-        [SerializeField] private Vector4 m_RaycastPadding;
 
         private CanvasRenderer _canvasRenderer;
 
@@ -22,20 +20,6 @@ namespace UnityEngine.UI
         public virtual Color color { get => m_Color; set => m_Color = value; }
 
         public virtual bool raycastTarget { get => m_RaycastTarget; set => m_RaycastTarget = value; }
-
-        public Vector4 raycastPadding { get => m_RaycastPadding; set => m_RaycastPadding = value; }
-
-        public virtual Material defaultMaterial => null;
-
-        public virtual Material material
-        {
-            get => m_Material != null ? m_Material : defaultMaterial;
-            set => m_Material = value;
-        }
-
-        public virtual Material materialForRendering => material;
-
-        public virtual Texture mainTexture => null;
 
         public RectTransform rectTransform => transform as RectTransform;
 
@@ -62,39 +46,6 @@ namespace UnityEngine.UI
         {
             Enabled.Remove(this);
             base.OnDisable();
-        }
-
-        public virtual void SetAllDirty()
-        {
-            SetLayoutDirty();
-            SetVerticesDirty();
-            SetMaterialDirty();
-        }
-
-        public virtual void SetLayoutDirty() { }
-
-        public virtual void SetVerticesDirty() { }
-
-        public virtual void SetMaterialDirty() { }
-
-        public virtual void SetNativeSize() { }
-
-        /// <summary>Cross-fades act on the CanvasRenderer colour, not <see cref="color"/>; they take effect at once.</summary>
-        public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha) =>
-            CrossFadeColor(targetColor, duration, ignoreTimeScale, useAlpha, true);
-
-        public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha, bool useRGB)
-        {
-            var c = canvasRenderer.GetColor();
-            if (useRGB)
-            {
-                c.r = targetColor.r;
-                c.g = targetColor.g;
-                c.b = targetColor.b;
-            }
-            if (useAlpha)
-                c.a = targetColor.a;
-            canvasRenderer.SetColor(c);
         }
 
         public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) => canvasRenderer.SetAlpha(alpha);
@@ -141,12 +92,5 @@ namespace UnityEngine.UI
 
     public abstract class MaskableGraphic : Graphic
     {
-        [SerializeField] private bool m_Maskable = true;
-
-        public bool maskable { get => m_Maskable; set => m_Maskable = value; }
-
-        public virtual void RecalculateMasking() { }
-
-        public virtual void RecalculateClipping() { }
     }
 }

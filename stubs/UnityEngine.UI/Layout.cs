@@ -10,8 +10,6 @@ namespace UnityEngine.UI
 {
     public interface ILayoutElement
     {
-        void CalculateLayoutInputHorizontal();
-        void CalculateLayoutInputVertical();
         float minWidth { get; }
         float preferredWidth { get; }
         float flexibleWidth { get; }
@@ -50,9 +48,9 @@ namespace UnityEngine.UI
 
         public virtual bool ignoreLayout { get => m_IgnoreLayout; set => m_IgnoreLayout = value; }
 
-        public virtual float minWidth { get => m_MinWidth; set => m_MinWidth = value; }
+        public virtual float minWidth => m_MinWidth;
 
-        public virtual float minHeight { get => m_MinHeight; set => m_MinHeight = value; }
+        public virtual float minHeight => m_MinHeight;
 
         public virtual float preferredWidth { get => m_PreferredWidth; set => m_PreferredWidth = value; }
 
@@ -62,11 +60,7 @@ namespace UnityEngine.UI
 
         public virtual float flexibleHeight { get => m_FlexibleHeight; set => m_FlexibleHeight = value; }
 
-        public virtual int layoutPriority { get => m_LayoutPriority; set => m_LayoutPriority = value; }
-
-        public virtual void CalculateLayoutInputHorizontal() { }
-
-        public virtual void CalculateLayoutInputVertical() { }
+        public virtual int layoutPriority => m_LayoutPriority;
     }
 
     public static class LayoutUtility
@@ -141,9 +135,6 @@ namespace UnityEngine.UI
             if (layoutRoot != null)
                 Run(Controllers.Where(c => c != null && c.transform.IsChildOf(layoutRoot)));
         }
-
-        /// <summary>Layouts are rebuilt in every frame's canvas update, so marking needs no bookkeeping.</summary>
-        public static void MarkLayoutForRebuild(RectTransform rect) { }
 
         internal static void RebuildAll() => Run(Controllers.Where(c => c != null));
 

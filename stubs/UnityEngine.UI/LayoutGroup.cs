@@ -1,5 +1,5 @@
 // Stand-in for Unity's UI layout groups and ContentSizeFitter (engine not shipped): children are
-// stacked horizontally or vertically (or in a grid) inside the padding, sized between their minimum
+// stacked horizontally or vertically inside the padding, sized between their minimum
 // and preferred sizes with the rest shared by flexible weight, and a fitter sizes its object to its
 // preferred size. Children are anchored to the top-left corner, as the groups drive them.
 using System.Collections.Generic;
@@ -13,9 +13,7 @@ namespace UnityEngine.UI
         [SerializeField] protected RectOffset m_Padding = new();
         [SerializeField] protected TextAnchor m_ChildAlignment = TextAnchor.UpperLeft;
 
-        public RectOffset padding { get => m_Padding; set => m_Padding = value; }
-
-        public TextAnchor childAlignment { get => m_ChildAlignment; set => m_ChildAlignment = value; }
+        public RectOffset padding => m_Padding;
 
         protected RectTransform rectTransform => transform as RectTransform;
 
@@ -61,10 +59,6 @@ namespace UnityEngine.UI
             GetTotals(axis, out var min, out var preferred, out var flexible);
             return which == 0 ? min : which == 1 ? Mathf.Max(min, preferred) : flexible;
         }
-
-        public virtual void CalculateLayoutInputHorizontal() { }
-
-        public virtual void CalculateLayoutInputVertical() { }
 
         public virtual float minWidth => Total(0, 0);
 
@@ -128,12 +122,6 @@ namespace UnityEngine.UI
         public bool childControlWidth { get => m_ChildControlWidth; set => m_ChildControlWidth = value; }
 
         public bool childControlHeight { get => m_ChildControlHeight; set => m_ChildControlHeight = value; }
-
-        public bool childScaleWidth { get => m_ChildScaleWidth; set => m_ChildScaleWidth = value; }
-
-        public bool childScaleHeight { get => m_ChildScaleHeight; set => m_ChildScaleHeight = value; }
-
-        public bool reverseArrangement { get => m_ReverseArrangement; set => m_ReverseArrangement = value; }
 
         /// <summary>The axis the children are stacked along: 0 horizontal, 1 vertical.</summary>
         protected abstract int MainAxis { get; }
@@ -273,104 +261,6 @@ namespace UnityEngine.UI
         protected override int MainAxis => 1;
     }
 
-    public class GridLayoutGroup : LayoutGroup
-    {
-        public enum Corner { UpperLeft, UpperRight, LowerLeft, LowerRight }
-
-        public enum Axis { Horizontal, Vertical }
-
-        public enum Constraint { Flexible, FixedColumnCount, FixedRowCount }
-
-        [SerializeField] protected Corner m_StartCorner = Corner.UpperLeft;
-        [SerializeField] protected Axis m_StartAxis = Axis.Horizontal;
-        [SerializeField] protected Vector2 m_CellSize = new(100f, 100f);
-        [SerializeField] protected Vector2 m_Spacing = Vector2.zero;
-        [SerializeField] protected Constraint m_Constraint = Constraint.Flexible;
-        [SerializeField] protected int m_ConstraintCount = 2;
-
-        public Corner startCorner { get => m_StartCorner; set => m_StartCorner = value; }
-
-        public Axis startAxis { get => m_StartAxis; set => m_StartAxis = value; }
-
-        public Vector2 cellSize { get => m_CellSize; set => m_CellSize = value; }
-
-        public Vector2 spacing { get => m_Spacing; set => m_Spacing = value; }
-
-        public Constraint constraint { get => m_Constraint; set => m_Constraint = value; }
-
-        public int constraintCount { get => m_ConstraintCount; set => m_ConstraintCount = Mathf.Max(1, value); }
-
-        private float Span(int axis, int cells) => Padding(axis) + cells * m_CellSize[axis] + Mathf.Max(0, cells - 1) * m_Spacing[axis];
-
-        /// <summary>Columns in use: fixed by the constraint, or as many as fit the current width.</summary>
-        private int Columns(int count)
-        {
-            switch (m_Constraint)
-            {
-                case Constraint.FixedColumnCount:
-                    return m_ConstraintCount;
-                case Constraint.FixedRowCount:
-                    return Mathf.Max(1, Mathf.CeilToInt(count / (float)m_ConstraintCount));
-                default:
-                    var width = rectTransform.rect.width - Padding(0) + m_Spacing.x;
-                    return Mathf.Max(1, Mathf.FloorToInt((width + 0.001f) / (m_CellSize.x + m_Spacing.x)));
-            }
-        }
-
-        protected override void GetTotals(int axis, out float min, out float preferred, out float flexible)
-        {
-            var count = rectChildren.Count;
-            flexible = 0f;
-            if (axis == 0)
-            {
-                var fixedColumns = m_Constraint == Constraint.FixedColumnCount ? m_ConstraintCount
-                    : m_Constraint == Constraint.FixedRowCount ? Mathf.CeilToInt(count / (float)m_ConstraintCount) : 0;
-                min = Span(0, fixedColumns > 0 ? fixedColumns : 1);
-                preferred = Span(0, fixedColumns > 0 ? fixedColumns : Mathf.CeilToInt(Mathf.Sqrt(count)));
-            }
-            else
-            {
-                var rows = m_Constraint == Constraint.FixedRowCount ? m_ConstraintCount : Mathf.CeilToInt(count / (float)Columns(count));
-                min = preferred = Span(1, rows);
-            }
-        }
-
-        public override void SetLayoutHorizontal() { }
-
-        public override void SetLayoutVertical()
-        {
-            var children = rectChildren;
-            var n = children.Count;
-            var columns = Mathf.Min(Columns(n), Mathf.Max(1, n));
-            var rows = Mathf.Max(1, Mathf.CeilToInt(n / (float)columns));
-            var used = new Vector2(Span(0, columns) - Padding(0), Span(1, rows) - Padding(1));
-            for (var i = 0; i < n; i++)
-            {
-                int col, row;
-                if (m_StartAxis == Axis.Horizontal)
-                {
-                    col = i % columns;
-                    row = i / columns;
-                }
-                else
-                {
-                    row = i % rows;
-                    col = i / rows;
-                }
-                if (m_StartCorner is Corner.UpperRight or Corner.LowerRight)
-                    col = columns - 1 - col;
-                if (m_StartCorner is Corner.LowerLeft or Corner.LowerRight)
-                    row = rows - 1 - row;
-                for (var axis = 0; axis < 2; axis++)
-                {
-                    var inner = rectTransform.rect.size[axis] - Padding(axis);
-                    var offset = PaddingStart(axis) + (inner - used[axis]) * Alignment(axis);
-                    Place(children[i], axis, offset + (axis == 0 ? col : row) * (m_CellSize[axis] + m_Spacing[axis]), m_CellSize[axis]);
-                }
-            }
-        }
-    }
-
     [RequireComponent(typeof(RectTransform))]
     public class ContentSizeFitter : UIBehaviour, ILayoutSelfController
     {
@@ -378,8 +268,6 @@ namespace UnityEngine.UI
 
         [SerializeField] protected FitMode m_HorizontalFit = FitMode.Unconstrained;
         [SerializeField] protected FitMode m_VerticalFit = FitMode.Unconstrained;
-
-        public FitMode horizontalFit { get => m_HorizontalFit; set => m_HorizontalFit = value; }
 
         public FitMode verticalFit { get => m_VerticalFit; set => m_VerticalFit = value; }
 

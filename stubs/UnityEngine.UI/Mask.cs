@@ -7,15 +7,7 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public class Mask : UIBehaviour, ICanvasRaycastFilter
     {
-        [SerializeField] private bool m_ShowMaskGraphic = true;
-
         public RectTransform rectTransform => transform as RectTransform;
-
-        public bool showMaskGraphic { get => m_ShowMaskGraphic; set => m_ShowMaskGraphic = value; }
-
-        public Graphic graphic => GetComponent<Graphic>();
-
-        public virtual bool MaskEnabled() => IsActive() && graphic != null;
 
         public virtual bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera) =>
             !isActiveAndEnabled || RectTransformUtility.RectangleContainsScreenPoint(rectTransform, sp, eventCamera);
@@ -25,14 +17,8 @@ namespace UnityEngine.UI
     public class RectMask2D : UIBehaviour, ICanvasRaycastFilter
     {
         [SerializeField] private Vector4 m_Padding;
-        [SerializeField] private Vector2Int m_Softness;
 
         public RectTransform rectTransform => transform as RectTransform;
-
-        /// <summary>Insets of the clip rect: left, bottom, right, top.</summary>
-        public Vector4 padding { get => m_Padding; set => m_Padding = value; }
-
-        public Vector2Int softness { get => m_Softness; set => m_Softness = value; }
 
         public Rect canvasRect
         {

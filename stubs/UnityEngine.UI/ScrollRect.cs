@@ -19,7 +19,6 @@ namespace UnityEngine.UI
         [SerializeField] private bool m_Horizontal = true;
         [SerializeField] private bool m_Vertical = true;
         [SerializeField] private MovementType m_MovementType = MovementType.Elastic;
-        [SerializeField] private float m_Elasticity = 0.1f;
         [SerializeField] private bool m_Inertia = true;
         [SerializeField] private float m_DecelerationRate = 0.135f;
         [SerializeField] private float m_ScrollSensitivity = 1f;
@@ -35,41 +34,17 @@ namespace UnityEngine.UI
 
         public bool horizontal { get => m_Horizontal; set => m_Horizontal = value; }
 
-        public bool vertical { get => m_Vertical; set => m_Vertical = value; }
-
-        public MovementType movementType { get => m_MovementType; set => m_MovementType = value; }
-
-        public float elasticity { get => m_Elasticity; set => m_Elasticity = value; }
-
-        public bool inertia { get => m_Inertia; set => m_Inertia = value; }
-
-        public float decelerationRate { get => m_DecelerationRate; set => m_DecelerationRate = value; }
-
-        public float scrollSensitivity { get => m_ScrollSensitivity; set => m_ScrollSensitivity = value; }
-
         public RectTransform viewport { get => m_Viewport; set => m_Viewport = value; }
 
-        public ScrollRectEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
-
-        public Vector2 velocity { get => _velocity; set => _velocity = value; }
+        public ScrollRectEvent onValueChanged => m_OnValueChanged;
 
         protected RectTransform viewRect => m_Viewport != null ? m_Viewport : transform as RectTransform;
 
-        public Vector2 normalizedPosition
-        {
-            get => new(horizontalNormalizedPosition, verticalNormalizedPosition);
-            set
-            {
-                SetNormalizedPosition(value.x, 0);
-                SetNormalizedPosition(value.y, 1);
-            }
-        }
+        public Vector2 normalizedPosition => new(horizontalNormalizedPosition, verticalNormalizedPosition);
 
-        public float horizontalNormalizedPosition { get => GetNormalizedPosition(0); set => SetNormalizedPosition(value, 0); }
+        public float horizontalNormalizedPosition => GetNormalizedPosition(0);
 
         public float verticalNormalizedPosition { get => GetNormalizedPosition(1); set => SetNormalizedPosition(value, 1); }
-
-        public virtual void StopMovement() => _velocity = Vector2.zero;
 
         /// <summary>The content's rect in the viewport's local space.</summary>
         private Bounds ContentBounds()

@@ -14,7 +14,6 @@ namespace UnityEngine.UI
         public enum Transition { None, ColorTint, SpriteSwap, Animation }
 
         [SerializeField] private bool m_Interactable = true;
-        [SerializeField] private Transition m_Transition = Transition.ColorTint;
         [SerializeField] private Graphic m_TargetGraphic;
 
         protected bool isPointerInside { get; set; }
@@ -25,11 +24,7 @@ namespace UnityEngine.UI
 
         public bool interactable { get => m_Interactable; set => m_Interactable = value; }
 
-        public Transition transition { get => m_Transition; set => m_Transition = value; }
-
         public Graphic targetGraphic { get => m_TargetGraphic; set => m_TargetGraphic = value; }
-
-        public Image image { get => m_TargetGraphic as Image; set => m_TargetGraphic = value; }
 
         /// <summary>Its own flag, and no enabled CanvasGroup above (up to one ignoring its parents) forbids it.</summary>
         public virtual bool IsInteractable() => m_Interactable && CanvasGroup.AllowAbove(transform, true);
@@ -46,10 +41,6 @@ namespace UnityEngine.UI
             isPointerInside = isPointerDown = hasSelection = false;
             base.OnDisable();
         }
-
-        protected bool IsPressed() => IsActive() && isPointerDown;
-
-        protected bool IsHighlighted() => IsActive() && isPointerInside && !isPointerDown && IsInteractable();
 
         public virtual void Select()
         {
@@ -83,14 +74,14 @@ namespace UnityEngine.UI
         public virtual void OnDeselect(BaseEventData eventData) => hasSelection = false;
     }
 
-    public class Button : Selectable, IPointerClickHandler, ISubmitHandler
+    public class Button : Selectable, IPointerClickHandler
     {
         [Serializable]
         public class ButtonClickedEvent : UnityEvent { }
 
         [SerializeField] private ButtonClickedEvent m_OnClick = new();
 
-        public ButtonClickedEvent onClick { get => m_OnClick; set => m_OnClick = value; }
+        public ButtonClickedEvent onClick => m_OnClick;
 
         private void Press()
         {
@@ -104,7 +95,5 @@ namespace UnityEngine.UI
             if (eventData.button == PointerEventData.InputButton.Left)
                 Press();
         }
-
-        public virtual void OnSubmit(BaseEventData eventData) => Press();
     }
 }

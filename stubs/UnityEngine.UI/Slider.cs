@@ -23,17 +23,9 @@ namespace UnityEngine.UI
         [SerializeField] protected float m_Value;
         [SerializeField] private SliderEvent m_OnValueChanged = new();
 
-        public RectTransform fillRect { get => m_FillRect; set { m_FillRect = value; UpdateVisuals(); } }
-
-        public RectTransform handleRect { get => m_HandleRect; set { m_HandleRect = value; UpdateVisuals(); } }
-
-        public Direction direction { get => m_Direction; set { m_Direction = value; UpdateVisuals(); } }
-
         public float minValue { get => m_MinValue; set { m_MinValue = value; Set(m_Value, true); UpdateVisuals(); } }
 
         public float maxValue { get => m_MaxValue; set { m_MaxValue = value; Set(m_Value, true); UpdateVisuals(); } }
-
-        public bool wholeNumbers { get => m_WholeNumbers; set { m_WholeNumbers = value; Set(m_Value, true); UpdateVisuals(); } }
 
         public virtual float value { get => m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; set => Set(value, true); }
 
@@ -43,7 +35,7 @@ namespace UnityEngine.UI
             set => this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value);
         }
 
-        public SliderEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
+        public SliderEvent onValueChanged => m_OnValueChanged;
 
         private int Axis => m_Direction is Direction.LeftToRight or Direction.RightToLeft ? 0 : 1;
 

@@ -8,43 +8,17 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
+    public class Toggle : Selectable, IPointerClickHandler
     {
-        public enum ToggleTransition { None, Fade }
-
         [Serializable]
         public class ToggleEvent : UnityEvent<bool> { }
 
         [SerializeField] private bool m_IsOn;
-        [SerializeField] private ToggleTransition m_ToggleTransition = ToggleTransition.Fade;
         [SerializeField] private Graphic m_Graphic;
         [SerializeField] private ToggleGroup m_Group;
         [SerializeField] private ToggleEvent m_OnValueChanged = new();
 
-        public ToggleTransition toggleTransition { get => m_ToggleTransition; set => m_ToggleTransition = value; }
-
-        /// <summary>The checkmark; its CanvasRenderer alpha follows <see cref="isOn"/>.</summary>
-        public Graphic graphic
-        {
-            get => m_Graphic;
-            set
-            {
-                m_Graphic = value;
-                ShowGraphic();
-            }
-        }
-
-        public ToggleEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
-
-        public ToggleGroup group
-        {
-            get => m_Group;
-            set
-            {
-                SetGroup(value, true);
-                ShowGraphic();
-            }
-        }
+        public ToggleEvent onValueChanged => m_OnValueChanged;
 
         public bool isOn { get => m_IsOn; set => Set(value, true); }
 
@@ -110,8 +84,6 @@ namespace UnityEngine.UI
             if (eventData.button == PointerEventData.InputButton.Left)
                 InternalToggle();
         }
-
-        public virtual void OnSubmit(BaseEventData eventData) => InternalToggle();
     }
 
     public class ToggleGroup : UIBehaviour
@@ -120,7 +92,7 @@ namespace UnityEngine.UI
 
         private readonly List<Toggle> _toggles = new();
 
-        public bool allowSwitchOff { get => m_AllowSwitchOff; set => m_AllowSwitchOff = value; }
+        public bool allowSwitchOff => m_AllowSwitchOff;
 
         protected override void Start()
         {
@@ -184,19 +156,5 @@ namespace UnityEngine.UI
         public IEnumerable<Toggle> ActiveToggles() => _toggles.Where(t => t.isOn);
 
         public Toggle GetFirstActiveToggle() => ActiveToggles().FirstOrDefault();
-
-        public void SetAllTogglesOff(bool sendCallback = true)
-        {
-            var old = m_AllowSwitchOff;
-            m_AllowSwitchOff = true;
-            foreach (var t in _toggles.ToArray())
-            {
-                if (sendCallback)
-                    t.isOn = false;
-                else
-                    t.SetIsOnWithoutNotify(false);
-            }
-            m_AllowSwitchOff = old;
-        }
     }
 }
