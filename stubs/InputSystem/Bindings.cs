@@ -289,15 +289,6 @@ namespace UnityEngine.InputSystem
             return action;
         }
 
-        public static InputActionMap AddActionMap(this InputActionAsset asset, string name)
-        {
-            var map = new InputActionMap(name);
-            asset.AddActionMap(map);
-            return map;
-        }
-
-        public static void AddActionMap(this InputActionAsset asset, InputActionMap map) => asset.Add(map);
-
         public static BindingSyntax AddBinding(this InputAction action, string path, string interactions = null,
             string processors = null, string groups = null)
         {
@@ -325,7 +316,6 @@ namespace UnityEngine.InputSystem
             }
 
             public InputAction action { get; }
-            public bool valid => _entry != null;
         }
 
         public readonly struct CompositeSyntax

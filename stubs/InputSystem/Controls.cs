@@ -25,7 +25,6 @@ namespace UnityEngine.InputSystem
         public InputDevice device { get; }
         public InputControl parent { get; }
         public string path => parent == null ? "/" + name : parent.path + "/" + name;
-        public IReadOnlyList<InputControl> children => _children;
 
         /// <summary>How many components the value has: 1 for keys, buttons and axes, 2 for vectors.</summary>
         internal virtual int Dimensions => 1;
@@ -35,8 +34,6 @@ namespace UnityEngine.InputSystem
 
         /// <summary>Synthetic controls (anyKey, shift, ctrl, alt) do not count as a button press of their own.</summary>
         internal bool Synthetic { get; init; }
-
-        public float EvaluateMagnitude() => Dimensions == 1 ? Math.Abs(ReadRaw().x) : ReadRaw().magnitude;
 
         internal InputControl FindChild(string childName)
         {
@@ -91,14 +88,10 @@ namespace UnityEngine.InputSystem.Controls
         internal ButtonControl(string name, InputDevice device, InputControl parent, string displayName = null)
             : base(name, device, parent, displayName) { }
 
-        public float pressPoint { get; set; } = -1f;
+        public float pressPoint { get; } = -1f;
         public float pressPointOrDefault => pressPoint > 0f ? pressPoint : InputRuntime.DefaultPressPoint;
 
-        public bool isPressed => _isPressed;
         public bool wasPressedThisFrame => _pressedUpdate == InputRuntime.UpdateCount;
-        public bool wasReleasedThisFrame => _releasedUpdate == InputRuntime.UpdateCount;
-
-        public bool IsValueConsideredPressed(float value) => value >= pressPointOrDefault;
 
         internal override bool SetValue(float value)
         {

@@ -36,7 +36,6 @@ namespace UnityEngine.InputSystem
         public KeyControl this[Key key] =>
             _keys.TryGetValue(key, out var control) ? control : throw new ArgumentOutOfRangeException(nameof(key), key, "No such key");
 
-        public IReadOnlyCollection<KeyControl> allKeys => _keys.Values;
         public ButtonControl anyKey { get; }
         public ButtonControl shiftKey { get; }
         public ButtonControl ctrlKey { get; }

@@ -57,8 +57,6 @@ namespace UnityEngine.InputSystem
         public InputActionMap actionMap { get; internal set; }
         public bool enabled { get; private set; }
         public InputActionPhase phase { get; private set; } = InputActionPhase.Disabled;
-        public InputControl activeControl => enabled ? _control : null;
-        public bool triggered => WasPerformedThisFrame();
 
         public event Action<CallbackContext> started;
         public event Action<CallbackContext> performed;
@@ -109,17 +107,9 @@ namespace UnityEngine.InputSystem
         public TValue ReadValue<TValue>() where TValue : struct =>
             enabled ? ConvertValue<TValue>(this, _control, _value, _dimensions) : default;
 
-        public object ReadValueAsObject() => enabled ? Box(_control, _value, _dimensions) : null;
-
         public bool IsPressed() => enabled && _isPressed;
 
-        public bool IsInProgress() => phase is InputActionPhase.Started or InputActionPhase.Performed;
-
         public bool WasPressedThisFrame() => enabled && _pressedUpdate == InputRuntime.UpdateCount;
-
-        public bool WasReleasedThisFrame() => enabled && _releasedUpdate == InputRuntime.UpdateCount;
-
-        public bool WasPerformedThisFrame() => enabled && _performedUpdate == InputRuntime.UpdateCount;
 
         public override string ToString() => actionMap != null ? $"{actionMap.name}/{name}" : name ?? "<Unnamed>";
 
@@ -247,13 +237,6 @@ namespace UnityEngine.InputSystem
                 $"Cannot read value of type '{wanted.Name}' from control '{control?.path}' bound to action '{action}' (value type is '{valueType}')");
         }
 
-        internal static object Box(InputControl control, Vector3 value, int dimensions)
-        {
-            if (control == null && value.Equals(Vector3.zero))
-                return null;
-            return dimensions switch { 1 => value.x, 2 => new Vector2(value.x, value.y), _ => (object)value };
-        }
-
         /// <summary>What a started/performed/canceled callback receives.</summary>
         public readonly struct CallbackContext
         {
@@ -277,16 +260,9 @@ namespace UnityEngine.InputSystem
             public InputControl control { get; }
             public double time { get; }
             public double startTime { get; }
-            public double duration => time - startTime;
-            public bool started => phase == InputActionPhase.Started;
             public bool performed => phase == InputActionPhase.Performed;
-            public bool canceled => phase == InputActionPhase.Canceled;
 
             public TValue ReadValue<TValue>() where TValue : struct => ConvertValue<TValue>(action, control, _value, _dimensions);
-
-            public object ReadValueAsObject() => Box(control, _value, _dimensions);
-
-            public bool ReadValueAsButton() => Magnitude(_value, _dimensions) >= InputRuntime.DefaultPressPoint;
 
             public override string ToString() => $"{{ action={action} phase={phase} time={time} control={control} }}";
         }

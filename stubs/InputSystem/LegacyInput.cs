@@ -1,6 +1,5 @@
 // Stand-in for Unity's legacy UnityEngine.Input and KeyCode (engine not shipped): reads the same
 // keyboard and mouse state as the Input System stand-in.
-using System;
 using UnityEngine.InputSystem;
 using UnityEngine.InputSystem.Controls;
 
@@ -8,49 +7,7 @@ namespace UnityEngine
 {
     public static class Input
     {
-        /// <summary>The Input Manager's default sensitivity of the mouse axes.</summary>
-        private const float MouseSensitivity = 0.1f;
-
-        public static bool GetKey(KeyCode key) => Control(key)?.isPressed ?? false;
-
         public static bool GetKeyDown(KeyCode key) => Control(key)?.wasPressedThisFrame ?? false;
-
-        public static bool GetKeyUp(KeyCode key) => Control(key)?.wasReleasedThisFrame ?? false;
-
-        public static bool GetMouseButton(int button) => MouseButton(button).isPressed;
-
-        public static bool GetMouseButtonDown(int button) => MouseButton(button).wasPressedThisFrame;
-
-        public static bool GetMouseButtonUp(int button) => MouseButton(button).wasReleasedThisFrame;
-
-        public static Vector3 mousePosition => Mouse.current.position.ReadValue();
-
-        public static Vector2 mouseScrollDelta => Mouse.current.scroll.ReadValue();
-
-        public static bool anyKey => Keyboard.current.anyKey.isPressed || Mouse.current.leftButton.isPressed
-            || Mouse.current.rightButton.isPressed || Mouse.current.middleButton.isPressed;
-
-        public static bool anyKeyDown => Keyboard.current.anyKey.wasPressedThisFrame || Mouse.current.leftButton.wasPressedThisFrame
-            || Mouse.current.rightButton.wasPressedThisFrame || Mouse.current.middleButton.wasPressedThisFrame;
-
-        /// <summary>"Mouse X"/"Mouse Y" (delta × 0.1) and "Mouse ScrollWheel" (scroll × 0.1).</summary>
-        public static float GetAxis(string axisName) => axisName switch
-        {
-            "Mouse X" => Mouse.current.delta.x.ReadValue() * MouseSensitivity,
-            "Mouse Y" => Mouse.current.delta.y.ReadValue() * MouseSensitivity,
-            "Mouse ScrollWheel" => Mouse.current.scroll.y.ReadValue() * MouseSensitivity,
-            _ => throw new ArgumentException($"Input Axis {axisName} is not setup.", nameof(axisName)),
-        };
-
-        public static float GetAxisRaw(string axisName) => GetAxis(axisName);
-
-        private static ButtonControl MouseButton(int button) => button switch
-        {
-            0 => Mouse.current.leftButton,
-            1 => Mouse.current.rightButton,
-            2 => Mouse.current.middleButton,
-            _ => throw new ArgumentException("Invalid mouse button index " + button, nameof(button)),
-        };
 
         private static ButtonControl Control(KeyCode code)
         {

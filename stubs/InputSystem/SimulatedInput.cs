@@ -31,36 +31,11 @@ namespace UnityEngine.InputSystem
         /// <summary>Lets a key or mouse button go in the next frame.</summary>
         public static void Release(string key) => Set(Resolve(key), 0f, 0);
 
-        /// <summary>Presses in the next frame and releases one frame later.</summary>
-        public static void Tap(string key)
-        {
-            var control = Resolve(key);
-            Set(control, 1f, 0);
-            Set(control, 0f, 1);
-        }
-
         /// <summary>Moves the mouse: the delta reads this much during the next frame, then zero again.</summary>
         public static void MoveMouse(Vector2 delta) => InputRuntime.AddMouseDelta(delta);
 
         /// <summary>Turns the wheel: Mouse.scroll reads (0, y) during the next frame, then zero again.</summary>
         public static void Scroll(float y) => InputRuntime.AddScroll(new Vector2(0f, y));
-
-        /// <summary>Puts the pointer at a screen position (pixels, origin bottom left) from the next frame on.</summary>
-        public static void SetMousePosition(Vector2 position) => InputRuntime.Enqueue(() => InputRuntime.Mouse.position.SetValue(position));
-
-        /// <summary>Lets every key and mouse button go in the next frame.</summary>
-        public static void ReleaseAll() => InputRuntime.Enqueue(() =>
-        {
-            foreach (var key in InputRuntime.Keyboard.allKeys.Where(k => k.ReadValue() != 0f).ToArray())
-                InputRuntime.Keyboard.SetKey(key, 0f);
-            var mouse = InputRuntime.Mouse;
-            mouse.leftButton.SetValue(0f);
-            mouse.rightButton.SetValue(0f);
-            mouse.middleButton.SetValue(0f);
-        });
-
-        /// <summary>Whether <paramref name="key"/> is a name Press/Release/Tap accept.</summary>
-        public static bool IsKnownKey(string key) => TryResolve(key) != null;
 
         /// <summary>The control a key name stands for; throws ArgumentException for an unknown name.</summary>
         public static ButtonControl Resolve(string key) =>
