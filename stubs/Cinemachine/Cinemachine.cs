@@ -49,12 +49,6 @@ namespace Cinemachine
 
         static CinemachineVirtualCamera() => Engine.Resetting += () => _active.Clear();
 
-        public int Priority
-        {
-            get => m_Priority;
-            set => m_Priority = value;
-        }
-
         protected virtual void OnEnable()
         {
             _activationOrder = ++_activationCounter;

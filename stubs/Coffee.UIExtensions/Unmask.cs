@@ -2,7 +2,6 @@
 // a parent mask (nothing is drawn) and can fit itself onto a target RectTransform, once or every
 // LateUpdate. Like the package, it is a MonoBehaviour beside the Graphic that gives the hole's shape.
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace Coffee.UIExtensions
 {
@@ -11,31 +10,8 @@ namespace Coffee.UIExtensions
     {
         [SerializeField] private RectTransform m_FitTarget;
         [SerializeField] private bool m_FitOnLateUpdate;
-        [SerializeField] private bool m_OnlyForChildren;
-        [SerializeField] private bool m_ShowUnmaskGraphic = true;
-        [SerializeField] [Range(0f, 1f)] private float m_EdgeSmoothing;
-
-        public Graphic graphic => GetComponent<Graphic>();
 
         public RectTransform rectTransform => transform as RectTransform;
-
-        public RectTransform fitTarget
-        {
-            get => m_FitTarget;
-            set
-            {
-                m_FitTarget = value;
-                FitTo(m_FitTarget);
-            }
-        }
-
-        public bool fitOnLateUpdate { get => m_FitOnLateUpdate; set => m_FitOnLateUpdate = value; }
-
-        public bool onlyForChildren { get => m_OnlyForChildren; set => m_OnlyForChildren = value; }
-
-        public bool showUnmaskGraphic { get => m_ShowUnmaskGraphic; set => m_ShowUnmaskGraphic = value; }
-
-        public float edgeSmoothing { get => m_EdgeSmoothing; set => m_EdgeSmoothing = Mathf.Clamp01(value); }
 
         /// <summary>Takes the target's pivot, world position, rotation and world size.</summary>
         public void FitTo(RectTransform target)

@@ -37,14 +37,6 @@ namespace DG.Tweening
         /// <summary>Adds <paramref name="t"/> at <paramref name="atPosition"/> seconds.</summary>
         public Sequence Insert(float atPosition, Tween t) => InsertAt(atPosition, t);
 
-        /// <summary>Adds an empty interval at the end.</summary>
-        public Sequence AppendInterval(float interval)
-        {
-            _lastStart = _duration;
-            _duration += Math.Max(0f, interval);
-            return this;
-        }
-
         /// <summary>Adds a callback at the end.</summary>
         public Sequence AppendCallback(TweenCallback callback)
         {

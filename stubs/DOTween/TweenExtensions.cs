@@ -1,5 +1,4 @@
 // Stand-in for DOTween's TweenSettingsExtensions and TweenExtensions (DG.Tweening, package not served).
-using System.Threading.Tasks;
 using DG.Tweening.Core;
 using UnityEngine;
 
@@ -56,13 +55,6 @@ namespace DG.Tweening
             return t;
         }
 
-        /// <summary>Sets the callback fired when the tween is killed (replaces any previous one).</summary>
-        public static T OnKill<T>(this T t, TweenCallback action) where T : Tween
-        {
-            if (t != null) t.onKill = action;
-            return t;
-        }
-
         /// <summary>Color tweens: start from the current color with alpha <paramref name="fromAlphaValue"/>.</summary>
         public static TweenerCore<Color> From(this TweenerCore<Color> t, float fromAlphaValue, bool setImmediately = true)
         {
@@ -89,16 +81,6 @@ namespace DG.Tweening
 
         /// <summary>A coroutine yield that waits until the tween completes or is killed.</summary>
         public static CustomYieldInstruction WaitForCompletion(this Tween t) => new WaitForTweenCompletion(t);
-
-        /// <summary>A task that finishes when the tween completes or is killed.</summary>
-        public static Task AsyncWaitForCompletion(this Tween t)
-        {
-            if (t == null || !t.Active || t.Completed)
-                return Task.CompletedTask;
-            var source = new TaskCompletionSource<bool>();
-            t.Finished += () => source.TrySetResult(true);
-            return source.Task;
-        }
 
         private sealed class WaitForTweenCompletion : CustomYieldInstruction
         {

@@ -53,22 +53,6 @@ namespace Eflatun.SceneReference
             }
         }
 
-        public string Name => System.IO.Path.GetFileNameWithoutExtension(Path);
-
-        public int BuildIndex => SceneUtility.GetBuildIndexByScenePath(Path);
-
-        /// <summary>The loaded scene; throws when it is not loaded.</summary>
-        public Scene LoadedScene
-        {
-            get
-            {
-                var scene = SceneManager.GetSceneByPath(Path);
-                if (!scene.IsValid() || !scene.isLoaded)
-                    throw new InvalidOperationException($"The scene '{Path}' is not loaded");
-                return scene;
-            }
-        }
-
         public override string ToString() => Guid == EmptyGuid ? "SceneReference(empty)" : $"SceneReference({PathOf(Guid) ?? Guid})";
 
         private static string GuidOf(string path)

@@ -27,9 +27,6 @@ namespace JSAM
             set => _masterVolume = Mathf.Clamp01(value);
         }
 
-        /// <summary>Stand-in only: the music playing now, main music included, in start order.</summary>
-        public static IReadOnlyList<string> PlayingMusic => _playingMusic;
-
         /// <summary>Stand-in only: the main music playing now, or null.</summary>
         public static string MainMusic => _mainMusic;
 
@@ -96,8 +93,6 @@ namespace JSAM
         [SerializeField] private MusicFileObject music;
         [SerializeField] private bool playOnStart = true;
         [SerializeField] private bool stopOnDestroy;
-
-        public MusicFileObject Music => music;
 
         protected virtual void Start()
         {

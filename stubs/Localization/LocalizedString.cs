@@ -1,7 +1,6 @@
 // Stand-in for Unity Localization's LocalizedReference and LocalizedString (package not served): a
-// table/entry reference whose text comes from a small string table the host fills with
-// LocalizedString.SetText (an unknown entry reads as its key). StringChanged subscribers hear the
-// text at once and again whenever it changes.
+// table/entry reference whose text comes from a small string table (an unknown entry reads as its
+// key). StringChanged subscribers hear the text at once and again whenever it changes.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -16,25 +15,9 @@ namespace UnityEngine.Localization
         [SerializeField] private TableReference m_TableReference;
         [SerializeField] private TableEntryReference m_TableEntryReference;
 
-        public TableReference TableReference
-        {
-            get => m_TableReference;
-            set
-            {
-                m_TableReference = value;
-                ForceUpdate();
-            }
-        }
+        public TableReference TableReference => m_TableReference;
 
-        public TableEntryReference TableEntryReference
-        {
-            get => m_TableEntryReference;
-            set
-            {
-                m_TableEntryReference = value;
-                ForceUpdate();
-            }
-        }
+        public TableEntryReference TableEntryReference => m_TableEntryReference;
 
         public bool IsEmpty => m_TableReference.ReferenceType == TableReference.Type.Empty ||
                                m_TableEntryReference.ReferenceType == TableEntryReference.Type.Empty;
@@ -69,7 +52,7 @@ namespace UnityEngine.Localization
             SetReference(tableReference, entryReference);
 
         /// <summary>Arguments used to format the text when none are passed to GetLocalizedString.</summary>
-        public IList<object> Arguments { get; set; }
+        public IList<object> Arguments { get; }
 
         /// <summary>Called at once with the current text, then whenever it changes.</summary>
         public event ChangeHandler StringChanged
@@ -139,17 +122,6 @@ namespace UnityEngine.Localization
         }
 
         protected override void ForceUpdate() => RefreshString();
-
-        /// <summary>Host-facing: sets the text of a table entry and refreshes the subscribers that show it.</summary>
-        public static void SetText(string table, string entry, string text)
-        {
-            Texts[(table ?? string.Empty, entry ?? string.Empty)] = text;
-            foreach (var s in Subscribed.ToArray())
-            {
-                if (s.TableReference.Key == (table ?? string.Empty) && s.TableEntryReference.EntryKey == (entry ?? string.Empty))
-                    s.RefreshString();
-            }
-        }
 
         /// <summary>Host-facing: forgets every table text and subscriber.</summary>
         public static void ClearTexts()

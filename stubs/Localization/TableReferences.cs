@@ -19,11 +19,6 @@ namespace UnityEngine.Localization.Tables
             string.IsNullOrEmpty(m_TableCollectionName) ? Type.Empty
             : m_TableCollectionName.StartsWith(GuidPrefix, StringComparison.Ordinal) ? Type.Guid : Type.Name;
 
-        public string TableCollectionName => ReferenceType == Type.Name ? m_TableCollectionName : null;
-
-        public Guid TableCollectionNameGuid =>
-            ReferenceType == Type.Guid && Guid.TryParse(m_TableCollectionName.Substring(GuidPrefix.Length), out var g) ? g : Guid.Empty;
-
         /// <summary>The name or "GUID:..." text that identifies the table.</summary>
         internal string Key => m_TableCollectionName ?? string.Empty;
 
@@ -52,10 +47,6 @@ namespace UnityEngine.Localization.Tables
         [SerializeField] private string m_Key;
 
         public Type ReferenceType => !string.IsNullOrEmpty(m_Key) ? Type.Name : m_KeyId != 0 ? Type.Id : Type.Empty;
-
-        public long KeyId => m_KeyId;
-
-        public string Key => m_Key;
 
         /// <summary>The key text, or the key id written out.</summary>
         internal string EntryKey => ReferenceType switch

@@ -33,13 +33,7 @@ namespace ObservableCollections
 
         public bool IsReverse => _kind == Kind.Reverse;
 
-        public bool IsSort => _kind == Kind.Sort;
-
         public static SortOperation<T> CreateClear() => new(Kind.Clear, 0, 0, null);
-
-        public static SortOperation<T> CreateReverse(int index, int count) => new(Kind.Reverse, index, count, null);
-
-        public static SortOperation<T> CreateSort(int index, int count, IComparer<T> comparer) => new(Kind.Sort, index, count, comparer);
     }
 
     /// <summary>
@@ -187,7 +181,7 @@ namespace ObservableCollections
         void Post(CollectionEventDispatcherEventArgs ev);
     }
 
-    /// <summary>A pending notification; <see cref="Invoke"/> raises it.</summary>
+    /// <summary>A pending notification.</summary>
     public sealed class CollectionEventDispatcherEventArgs
     {
         private readonly Action _invoke;
@@ -199,7 +193,5 @@ namespace ObservableCollections
         }
 
         public NotifyCollectionChangedEventArgs EventArgs { get; }
-
-        public void Invoke() => _invoke();
     }
 }

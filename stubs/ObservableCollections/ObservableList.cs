@@ -2,7 +2,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace ObservableCollections
 {
@@ -36,14 +35,6 @@ namespace ObservableCollections
         {
             _list.Add(item);
             CollectionChanged?.Invoke(NotifyCollectionChangedEventArgs<T>.Add(item, _list.Count - 1));
-        }
-
-        public void AddRange(IEnumerable<T> items)
-        {
-            var added = items.ToArray();
-            var index = _list.Count;
-            _list.AddRange(added);
-            CollectionChanged?.Invoke(NotifyCollectionChangedEventArgs<T>.Add(added, index));
         }
 
         public void Insert(int index, T item)

@@ -55,8 +55,6 @@ namespace UnityEngine.Playables
 
         public static Playable Null => default;
 
-        public bool IsValid() => Data != null && Data.Graph.IsValid();
-
         public double GetTime() => Data?.Time ?? 0d;
 
         public void SetTime(double value)
@@ -75,8 +73,6 @@ namespace UnityEngine.Playables
 
         public static ScriptPlayable<T> Create(PlayableGraph graph, T template) =>
             new() { _playable = new Playable { Data = new Playable.Node { Behaviour = template ?? new T(), Graph = graph } } };
-
-        public T GetBehaviour() => _playable.Data?.Behaviour as T;
 
         public static implicit operator Playable(ScriptPlayable<T> playable) => playable._playable;
     }
@@ -121,8 +117,6 @@ namespace UnityEngine.Playables
         public double time { get; set; }
 
         public double duration => m_PlayableAsset != null ? m_PlayableAsset.duration : 0d;
-
-        public PlayableGraph playableGraph => _graph;
 
         public void RebuildGraph()
         {

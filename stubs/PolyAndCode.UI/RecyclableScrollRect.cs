@@ -30,14 +30,6 @@ namespace PolyAndCode.UI
 
         private readonly List<RectTransform> _cells = new();
 
-        public IReadOnlyList<RectTransform> Cells => _cells;
-
-        public void Initialize(IRecyclableScrollRectDataSource dataSource)
-        {
-            DataSource = dataSource;
-            ReloadData();
-        }
-
         public void ReloadData() => ReloadData(DataSource);
 
         public void ReloadData(IRecyclableScrollRectDataSource dataSource)

@@ -56,12 +56,6 @@ namespace UniState
     {
         /// <summary>Next state <typeparamref name="TState"/>; the current one goes into the history.</summary>
         StateTransitionInfo GoTo<TState>() where TState : class, IState;
-
-        /// <summary>The previous state of the history, or the end of the machine when there is none.</summary>
-        StateTransitionInfo GoBack();
-
-        /// <summary>Ends the state machine's Execute.</summary>
-        StateTransitionInfo GoToExit();
     }
 
     internal sealed class TransitionFacade : ITransitionFacade
@@ -70,9 +64,5 @@ namespace UniState
 
         public StateTransitionInfo GoTo<TState>() where TState : class, IState =>
             new(TransitionType.State, typeof(TState));
-
-        public StateTransitionInfo GoBack() => StateTransitionInfo.Back;
-
-        public StateTransitionInfo GoToExit() => StateTransitionInfo.Exit;
     }
 }

@@ -18,11 +18,6 @@ namespace Cysharp.Threading.Tasks
 
     public static class DOTweenAsyncExtensions
     {
-        public static UniTask.Awaiter GetAwaiter(this Tween tween) => tween.ToUniTask().GetAwaiter();
-
-        public static UniTask WithCancellation(this Tween tween, CancellationToken cancellationToken) =>
-            tween.ToUniTask(TweenCancelBehaviour.Kill, cancellationToken);
-
         /// <summary>
         /// Completes when the tween completes or is killed (at once if it is null, dead or complete).
         /// Cancelling the token applies <paramref name="tweenCancelBehaviour"/> at once; the

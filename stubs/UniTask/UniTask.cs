@@ -108,8 +108,6 @@ namespace Cysharp.Threading.Tasks
 
         internal UniTask(UniTaskPromise promise) => Promise = promise;
 
-        public UniTaskStatus Status => Promise?.Status ?? UniTaskStatus.Succeeded;
-
         public Awaiter GetAwaiter() => new Awaiter(this);
 
         public readonly struct Awaiter : ICriticalNotifyCompletion
@@ -152,8 +150,6 @@ namespace Cysharp.Threading.Tasks
             Promise = null;
             _result = result;
         }
-
-        public UniTaskStatus Status => Promise?.Status ?? UniTaskStatus.Succeeded;
 
         public Awaiter GetAwaiter() => new Awaiter(this);
 

@@ -77,10 +77,6 @@ namespace Cysharp.Threading.Tasks
         public UniTask Task => new UniTask(_promise);
 
         public bool TrySetResult() => _promise.TrySetResult();
-
-        public bool TrySetCanceled(CancellationToken cancellationToken = default) => _promise.TrySetCanceled(cancellationToken);
-
-        public bool TrySetException(Exception exception) => _promise.TrySetException(exception);
     }
 
     public class UniTaskCompletionSource<T>
@@ -90,10 +86,6 @@ namespace Cysharp.Threading.Tasks
         public UniTask<T> Task => new UniTask<T>(_promise);
 
         public bool TrySetResult(T result) => _promise.TrySetResult(result);
-
-        public bool TrySetCanceled(CancellationToken cancellationToken = default) => _promise.TrySetCanceled(cancellationToken);
-
-        public bool TrySetException(Exception exception) => _promise.TrySetException(exception);
     }
 }
 

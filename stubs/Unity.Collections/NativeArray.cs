@@ -18,21 +18,9 @@ namespace Unity.Collections
         /// <summary>Wraps an array without copying (readback results).</summary>
         internal NativeArray(T[] array) => _array = array;
 
-        public bool IsCreated => _array != null;
-
-        public int Length => _array?.Length ?? 0;
-
-        public T this[int index]
-        {
-            get => Created[index];
-            set => Created[index] = value;
-        }
-
         private T[] Created => _array ?? throw new ObjectDisposedException("The NativeArray has been deallocated, it is not allowed to access it");
 
         public Span<T> AsSpan() => Created;
-
-        public T[] ToArray() => (T[])Created.Clone();
 
         public void Dispose() => _array = null;
 

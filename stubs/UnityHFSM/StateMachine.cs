@@ -28,8 +28,6 @@ namespace UnityHFSM
 
         public TStateId ActiveStateName => ActiveState.name;
 
-        public bool HasPendingTransition => _hasPending;
-
         /// <summary>The first state added becomes the start state unless SetStartState says otherwise.</summary>
         public void AddState(TStateId name, StateBase<TStateId> state)
         {

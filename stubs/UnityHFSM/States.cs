@@ -11,8 +11,6 @@ namespace UnityHFSM
     {
         /// <summary>A state that needs exit time calls this when it may be left: a pending transition happens now.</summary>
         void StateCanExit();
-
-        bool HasPendingTransition { get; }
     }
 
     public interface IActionable<TEvent>

@@ -15,9 +15,7 @@ namespace Yarn.Unity
         void AddCommandHandler(string commandName, Delegate handler);
         /// <summary>A static method, or an instance method whose target is found by the first argument (a GameObject name).</summary>
         void AddCommandHandler(string commandName, MethodInfo methodInfo);
-        void RemoveCommandHandler(string commandName);
         void AddFunction(string name, Delegate implementation);
-        void RemoveFunction(string name);
     }
 
     /// <summary>Registration methods (from generated code) applied to every dialogue runner when it awakes.</summary>

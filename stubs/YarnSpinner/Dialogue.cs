@@ -37,7 +37,6 @@ namespace Yarn
 
         public IVariableStorage VariableStorage { get; set; }
         public Program Program { get; set; }
-        public IEnumerable<string> NodeNames => Program?.Nodes.Keys ?? Enumerable.Empty<string>();
 
         public bool NodeExists(string nodeName) => Program != null && nodeName != null && Program.Nodes.ContainsKey(nodeName);
 

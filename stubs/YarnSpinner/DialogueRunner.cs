@@ -132,19 +132,11 @@ namespace Yarn.Unity
                 _commands[commandName] = args => InvokeCommand(commandName, parameters, args, call, this);
         }
 
-        public void RemoveCommandHandler(string commandName) => _commands.Remove(commandName);
-
         public void AddFunction(string name, Delegate implementation)
         {
             _functions[name] = implementation;
             if (_dialogue != null)
                 _dialogue.Functions[name] = implementation;
-        }
-
-        public void RemoveFunction(string name)
-        {
-            _functions.Remove(name);
-            _dialogue?.Functions.Remove(name);
         }
 
         /// <summary>Converts the argument strings to the parameters (defaults fill missing ones) and awaits what the method returns.</summary>
@@ -218,33 +210,12 @@ namespace Yarn.Unity
             return new YarnTask(started.Task);
         }
 
-        /// <summary>Ends the running dialogue; the presenters get OnDialogueCompleteAsync and onDialogueComplete fires.</summary>
-        public YarnTask Stop()
-        {
-            if (!IsDialogueRunning || _dialogueCts == null)
-                return YarnTask.CompletedTask;
-            var done = new TaskCompletionSource<bool>();
-            onDialogueComplete.AddListener(Done);
-            _dialogueCts.Cancel();
-            _nextLineCts?.Cancel();
-            _hurryUpCts?.Cancel();
-            return new YarnTask(done.Task);
-
-            void Done()
-            {
-                onDialogueComplete.RemoveListener(Done);
-                done.TrySetResult(true);
-            }
-        }
-
         /// <summary>Asks the presenters to finish the current line and move on.</summary>
         public void RequestNextLine()
         {
             _hurryUpCts?.Cancel();
             _nextLineCts?.Cancel();
         }
-
-        public void RequestHurryUpLine() => _hurryUpCts?.Cancel();
 
         private async YarnTask RunDialogue(string nodeName, CancellationToken token, TaskCompletionSource<bool> started)
         {

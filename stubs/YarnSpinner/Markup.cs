@@ -46,8 +46,6 @@ namespace Yarn.Markup
         public int Length { get; }
         public IReadOnlyDictionary<string, MarkupValue> Properties { get; }
 
-        public bool TryGetProperty(string name, out MarkupValue value) => Properties.TryGetValue(name, out value);
-
         public MarkupAttribute Shift(int shift) => new(Name, Position + shift, Length, Properties);
 
         public override string ToString() => $"[{Name}] {Position}+{Length}";
@@ -64,22 +62,6 @@ namespace Yarn.Markup
 
         public string Text { get; }
         public List<MarkupAttribute> Attributes { get; }
-
-        public bool TryGetAttributeWithName(string name, out MarkupAttribute attribute)
-        {
-            foreach (var a in Attributes ?? new List<MarkupAttribute>())
-            {
-                if (a.Name == name)
-                {
-                    attribute = a;
-                    return true;
-                }
-            }
-            attribute = default;
-            return false;
-        }
-
-        public string TextForAttribute(MarkupAttribute attribute) => Text.Substring(attribute.Position, attribute.Length);
 
         public override string ToString() => Text;
     }

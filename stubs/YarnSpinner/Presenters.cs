@@ -19,15 +19,10 @@ namespace Yarn.Unity
         public MarkupParseResult TextWithoutCharacterName { get; set; }
         /// <summary>The speaker from "Name: text", or null.</summary>
         public string CharacterName { get; set; }
-        public Object Asset { get; set; }
     }
 
     public class DialogueOption
     {
-        public int DialogueOptionID { get; set; }
-        public string TextID { get; set; }
-        public LocalizedLine Line { get; set; }
-        public bool IsAvailable { get; set; } = true;
     }
 
     /// <summary>Tells a presenter whether the runner asked it to hurry up or to move to the next line.</summary>
@@ -36,7 +31,6 @@ namespace Yarn.Unity
         public CancellationToken NextLineToken;
         public CancellationToken HurryUpToken;
 
-        public bool IsNextLineRequested => NextLineToken.IsCancellationRequested;
         public bool IsHurryUpRequested => HurryUpToken.IsCancellationRequested;
     }
 

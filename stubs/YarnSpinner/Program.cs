@@ -40,8 +40,6 @@ namespace Yarn
     {
         public string Name { get; internal set; }
         public Dictionary<string, string> Headers { get; } = new();
-        public IEnumerable<string> Tags =>
-            Headers.TryGetValue("tags", out var t) ? t.Split(' ', StringSplitOptions.RemoveEmptyEntries) : Array.Empty<string>();
         internal List<Statement> Body { get; } = new();
     }
 

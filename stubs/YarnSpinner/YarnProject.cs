@@ -15,7 +15,7 @@ namespace Yarn.Unity
     public class YarnProject : ScriptableObject
     {
         /// <summary>The text of each .yarn file in the project.</summary>
-        [TextArea] public List<string> sources = new();
+        public List<string> sources = new();
 
         private Program _program;
         private string _parsedFrom;
@@ -44,7 +44,5 @@ namespace Yarn.Unity
                 return _program;
             }
         }
-
-        public IEnumerable<string> NodeNames => Program.Nodes.Keys;
     }
 }

@@ -2,7 +2,6 @@
 // System.Threading.Tasks whose continuations and timers run on the engine's frame loop.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
@@ -25,14 +24,10 @@ namespace Yarn.Unity
         internal Task AsTask() => _task ?? Task.CompletedTask;
 
         public static YarnTask CompletedTask => default;
-        public bool IsCompleted => AsTask().IsCompleted;
-        public bool IsCompletedSuccessfully => AsTask().IsCompletedSuccessfully;
 
         public TaskAwaiter GetAwaiter() => AsTask().GetAwaiter();
 
         public static implicit operator YarnTask(Task task) => new(task);
-
-        public static YarnTask<T> FromResult<T>(T value) => new(Task.FromResult(value));
 
         /// <summary>Completes after the given milliseconds of scaled game time; cancelled by the token.</summary>
         public static YarnTask Delay(int milliseconds, CancellationToken token = default)
@@ -50,9 +45,6 @@ namespace Yarn.Unity
             return FrameWaits.Add(() => Time.frameCount > frame, token);
         }
 
-        public static YarnTask WaitUntil(Func<bool> predicate, CancellationToken token = default) =>
-            FrameWaits.Add(predicate, token);
-
         /// <summary>Completes (without throwing) once the token is cancelled.</summary>
         public static YarnTask WaitUntilCanceled(CancellationToken token)
         {
@@ -62,10 +54,6 @@ namespace Yarn.Unity
             token.Register(() => source.TrySetResult(true));
             return new YarnTask(source.Task);
         }
-
-        public static YarnTask WhenAll(IEnumerable<YarnTask> tasks) => new(Task.WhenAll(tasks.Select(t => t.AsTask())));
-
-        public static YarnTask WhenAll(params YarnTask[] tasks) => WhenAll((IEnumerable<YarnTask>)tasks);
 
         /// <summary>Awaits the task and swallows a cancellation; true when it was cancelled.</summary>
         public async YarnTask<bool> SuppressCancellationThrow()
@@ -101,17 +89,9 @@ namespace Yarn.Unity
 
         internal Task<T> AsTask() => _task ?? Task.FromResult(default(T));
 
-        public bool IsCompleted => AsTask().IsCompleted;
-
         public TaskAwaiter<T> GetAwaiter() => AsTask().GetAwaiter();
 
         public static YarnTask<T> FromResult(T value) => new(Task.FromResult(value));
-
-        public static implicit operator YarnTask<T>(Task<T> task) => new(task);
-
-        public static implicit operator YarnTask(YarnTask<T> task) => new(task.AsTask());
-
-        public void Forget() => ((YarnTask)this).Forget();
     }
 
     public struct YarnTaskMethodBuilder

@@ -8,21 +8,6 @@ namespace Reflex.Injectors
 {
     public static class GameObjectInjector
     {
-        /// <summary>The first MonoBehaviour of the object only.</summary>
-        public static void InjectSingle(GameObject gameObject, Container container)
-        {
-            var behaviour = gameObject.GetComponent<MonoBehaviour>();
-            if (behaviour != null)
-                AttributeInjector.Inject(behaviour, container);
-        }
-
-        /// <summary>Every MonoBehaviour of the object, not its children.</summary>
-        public static void InjectObject(GameObject gameObject, Container container)
-        {
-            foreach (var behaviour in gameObject.GetComponents<MonoBehaviour>())
-                AttributeInjector.Inject(behaviour, container);
-        }
-
         /// <summary>Every MonoBehaviour of the object and all its descendants, active or not.</summary>
         public static void InjectRecursive(GameObject gameObject, Container container)
         {
