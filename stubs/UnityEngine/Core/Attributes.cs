@@ -15,7 +15,6 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
     public abstract class PropertyAttribute : Attribute
     {
-        public int order { get; set; }
     }
 
     public sealed class HeaderAttribute : PropertyAttribute
@@ -61,28 +60,12 @@ namespace UnityEngine
         public SpaceAttribute(float height) => this.height = height;
     }
 
-    public sealed class TextAreaAttribute : PropertyAttribute
-    {
-        public TextAreaAttribute() { }
-
-        public TextAreaAttribute(int minLines, int maxLines) { }
-    }
-
     public sealed class MultilineAttribute : PropertyAttribute
     {
         public MultilineAttribute() { }
 
         public MultilineAttribute(int lines) { }
     }
-
-    public sealed class ColorUsageAttribute : PropertyAttribute
-    {
-        public ColorUsageAttribute(bool showAlpha) { }
-
-        public ColorUsageAttribute(bool showAlpha, bool hdr) { }
-    }
-
-    public sealed class DelayedAttribute : PropertyAttribute { }
 
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class InspectorNameAttribute : PropertyAttribute
@@ -152,35 +135,6 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class DisallowMultipleComponent : Attribute { }
 
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class ExecuteAlways : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class ExecuteInEditMode : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class SelectionBaseAttribute : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class AddComponentMenu : Attribute
-    {
-        public AddComponentMenu(string menuName) { }
-
-        public AddComponentMenu(string menuName, int order) { }
-    }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class HelpURLAttribute : Attribute
-    {
-        public HelpURLAttribute(string url) { }
-    }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class IconAttribute : Attribute
-    {
-        public IconAttribute(string path) { }
-    }
-
     public enum RuntimeInitializeLoadType
     {
         AfterSceneLoad,
@@ -200,13 +154,6 @@ namespace UnityEngine
 
         public RuntimeInitializeLoadType loadType { get; private set; }
     }
-
-    public interface ISerializationCallbackReceiver
-    {
-        void OnBeforeSerialize();
-
-        void OnAfterDeserialize();
-    }
 }
 
 namespace UnityEngine.Serialization
@@ -214,14 +161,5 @@ namespace UnityEngine.Serialization
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public sealed class FormerlySerializedAsAttribute : Attribute
     {
-        public FormerlySerializedAsAttribute(string oldName) => this.oldName = oldName;
-
-        public string oldName { get; }
     }
-}
-
-namespace UnityEngine.Scripting
-{
-    [AttributeUsage(AttributeTargets.All)]
-    public sealed class PreserveAttribute : Attribute { }
 }
