@@ -35,12 +35,6 @@ namespace UnityEngine
             }
         }
 
-        public string tag
-        {
-            get => _gameObject.tag;
-            set => _gameObject.tag = value;
-        }
-
         public bool CompareTag(string tag) => _gameObject.CompareTag(tag);
 
         public T GetComponent<T>() => _gameObject.GetComponent<T>();
@@ -81,14 +75,6 @@ namespace UnityEngine
         public Component GetComponentInParent(Type type, bool includeInactive = false) =>
             _gameObject.GetComponentInParent(type, includeInactive);
 
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => _gameObject.GetComponentsInParent<T>(includeInactive);
-
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-            => _gameObject.SendMessage(methodName, value, options);
-
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-            => _gameObject.BroadcastMessage(methodName, parameter, options);
-
         internal override void DestroyNow()
         {
             if (IsDestroyed)
@@ -127,10 +113,6 @@ namespace UnityEngine
         private readonly List<(string method, float at, float repeat)> _invokes = new();
         private CancellationTokenSource _destroyCts;
 
-        public bool useGUILayout { get; set; } = true;
-
-        public bool runInEditMode { get; set; }
-
         /// <summary>Cancelled when the behaviour is destroyed.</summary>
         public CancellationToken destroyCancellationToken
         {
@@ -148,8 +130,6 @@ namespace UnityEngine
             try { _destroyCts?.Cancel(); }
             catch (Exception e) { Debug.LogException(e); }
         }
-
-        public static void print(object message) => Debug.Log(message);
 
         // ---------- coroutines ----------
 
@@ -183,26 +163,11 @@ namespace UnityEngine
                 c.Stop();
         }
 
-        public void StopAllCoroutines()
-        {
-            foreach (var c in Coroutines.ToList())
-                c.Stop();
-        }
-
         // ---------- Invoke ----------
-
-        public void Invoke(string methodName, float time) => _invokes.Add((methodName, Time.time + time, -1f));
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate) =>
-            _invokes.Add((methodName, Time.time + time, repeatRate));
 
         public void CancelInvoke() => _invokes.Clear();
 
         public void CancelInvoke(string methodName) => _invokes.RemoveAll(x => x.method == methodName);
-
-        public bool IsInvoking() => _invokes.Count > 0;
-
-        public bool IsInvoking(string methodName) => _invokes.Any(x => x.method == methodName);
 
         internal void RunInvokes()
         {

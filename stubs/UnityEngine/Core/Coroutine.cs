@@ -27,31 +27,7 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) => Seconds = seconds;
     }
 
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        private float _until = -1f;
-
-        public WaitForSecondsRealtime(float time) => waitTime = time;
-
-        public float waitTime { get; set; }
-
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (_until < 0f)
-                    _until = Time.realtimeSinceStartup + waitTime;
-                if (Time.realtimeSinceStartup < _until)
-                    return true;
-                _until = -1f;
-                return false;
-            }
-        }
-    }
-
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     public sealed class WaitUntil : CustomYieldInstruction
     {
@@ -60,15 +36,6 @@ namespace UnityEngine
         public WaitUntil(Func<bool> predicate) => _predicate = predicate;
 
         public override bool keepWaiting => !_predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> _predicate;
-
-        public WaitWhile(Func<bool> predicate) => _predicate = predicate;
-
-        public override bool keepWaiting => _predicate();
     }
 
     internal enum CoroutineWait { Frame, EndOfFrame }

@@ -17,8 +17,8 @@ namespace UnityEngine
     public interface ILogger : ILogHandler
     {
         ILogHandler logHandler { get; set; }
-        bool logEnabled { get; set; }
-        LogType filterLogType { get; set; }
+        bool logEnabled { get; }
+        LogType filterLogType { get; }
         bool IsLogTypeAllowed(LogType logType);
         void Log(LogType logType, object message);
         void Log(LogType logType, object message, Object context);
@@ -36,8 +36,8 @@ namespace UnityEngine
         public Logger(ILogHandler logHandler) => this.logHandler = logHandler;
 
         public ILogHandler logHandler { get; set; }
-        public bool logEnabled { get; set; } = true;
-        public LogType filterLogType { get; set; } = LogType.Log;
+        public bool logEnabled { get; } = true;
+        public LogType filterLogType { get; } = LogType.Log;
 
         public bool IsLogTypeAllowed(LogType logType) =>
             logEnabled && (logType == LogType.Exception || filterLogType == LogType.Exception || logType <= filterLogType);
@@ -105,10 +105,6 @@ namespace UnityEngine
 
         public static ILogger unityLogger => _logger;
 
-        public static bool isDebugBuild => true;
-
-        public static bool developerConsoleVisible { get; set; }
-
         private static void Write(LogType type, string message, string stackTrace)
         {
             var prefix = type switch
@@ -125,62 +121,23 @@ namespace UnityEngine
             Application.RaiseLog(message, stackTrace, type);
         }
 
-        private static string Text(object message) => message?.ToString() ?? "Null";
-
         public static void Log(object message) => _logger.Log(LogType.Log, message);
 
         public static void Log(object message, Object context) => _logger.Log(LogType.Log, message, context);
-
-        public static void LogFormat(string format, params object[] args) => _logger.LogFormat(LogType.Log, format, args);
-
-        public static void LogFormat(Object context, string format, params object[] args) => _logger.LogFormat(LogType.Log, context, format, args);
 
         public static void LogWarning(object message) => _logger.Log(LogType.Warning, message);
 
         public static void LogWarning(object message, Object context) => _logger.Log(LogType.Warning, message, context);
 
-        public static void LogWarningFormat(string format, params object[] args) => _logger.LogFormat(LogType.Warning, format, args);
-
-        public static void LogWarningFormat(Object context, string format, params object[] args) => _logger.LogFormat(LogType.Warning, context, format, args);
-
         public static void LogError(object message) => _logger.Log(LogType.Error, message);
 
         public static void LogError(object message, Object context) => _logger.Log(LogType.Error, message, context);
-
-        public static void LogErrorFormat(string format, params object[] args) => _logger.LogFormat(LogType.Error, format, args);
-
-        public static void LogErrorFormat(Object context, string format, params object[] args) => _logger.LogFormat(LogType.Error, context, format, args);
 
         public static void LogException(Exception exception) => _logger.LogException(exception, null);
 
         public static void LogException(Exception exception, Object context) => _logger.LogException(exception, context);
 
-        public static void LogAssertion(object message) => _logger.Log(LogType.Assert, message);
-
-        public static void Assert(bool condition)
-        {
-            if (!condition)
-                _logger.Log(LogType.Assert, "Assertion failed");
-        }
-
-        public static void Assert(bool condition, object message)
-        {
-            if (!condition)
-                _logger.Log(LogType.Assert, message);
-        }
-
-        public static void Assert(bool condition, object message, Object context)
-        {
-            if (!condition)
-                _logger.Log(LogType.Assert, message, context);
-        }
-
         [Conditional("UNITY_EDITOR")]
         public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0f, bool depthTest = true) { }
-
-        [Conditional("UNITY_EDITOR")]
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color = default, float duration = 0f, bool depthTest = true) { }
-
-        public static void Break() { }
     }
 }

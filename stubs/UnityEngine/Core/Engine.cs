@@ -45,17 +45,12 @@ namespace UnityEngine
         /// <summary>Set by Application.Quit; the host ends when it sees it.</summary>
         public static bool QuitRequested { get; internal set; }
 
-        /// <summary>The synchronization context of the main thread: posts run in the UniTask phase.</summary>
-        public static SynchronizationContext MainThreadContext => _context;
-
         /// <summary>Registers work that runs every frame in the given phase, after the behaviours of that phase.</summary>
         public static void AddPhaseHook(EnginePhase phase, Action hook)
         {
             if (!_hooks[(int)phase].Contains(hook))
                 _hooks[(int)phase].Add(hook);
         }
-
-        public static void RemovePhaseHook(EnginePhase phase, Action hook) => _hooks[(int)phase].Remove(hook);
 
         /// <summary>Queues a callback to run on the main thread in the next UniTask phase.</summary>
         public static void Post(SendOrPostCallback callback, object state)

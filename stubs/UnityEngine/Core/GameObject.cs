@@ -7,8 +7,6 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-
     public sealed class GameObject : Object
     {
         internal readonly List<Component> ComponentsInternal = new();
@@ -61,8 +59,6 @@ namespace UnityEngine
                 return parent == null ? SceneData != null && SceneData.IsLive : parent.gameObject.activeInHierarchy;
             }
         }
-
-        [Obsolete] public bool active { get => activeSelf; set => SetActive(value); }
 
         public void SetActive(bool value)
         {
@@ -228,31 +224,7 @@ namespace UnityEngine
             return null;
         }
 
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) =>
-            SelfAndAncestors(includeInactive).SelectMany(go => go.GetComponents<T>()).ToArray();
-
         // ---------- messages ----------
-
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            var received = false;
-            foreach (var c in ComponentsInternal.ToArray())
-            {
-                if (c.IsDestroyed || (c is Behaviour b && !b.enabled && c is MonoBehaviour))
-                    continue;
-                received |= Lifecycle.InvokeMessage(c, methodName, value);
-            }
-            if (!received && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError($"SendMessage {methodName} has no receiver!");
-        }
-
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
-
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (var go in SelfAndDescendants(false).ToList())
-                go.SendMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
-        }
 
         // ---------- find ----------
 
@@ -273,14 +245,6 @@ namespace UnityEngine
             }
             return SceneManager.AllLiveGameObjects().FirstOrDefault(g => g.activeInHierarchy && g.name == name);
         }
-
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-
-        public static GameObject FindGameObjectWithTag(string tag) =>
-            SceneManager.AllLiveGameObjects().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
-
-        public static GameObject[] FindGameObjectsWithTag(string tag) =>
-            SceneManager.AllLiveGameObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
 
         // ---------- destroy ----------
 

@@ -25,30 +25,11 @@ namespace UnityEngine
         }
     }
 
-    public struct Resolution
-    {
-        public int width;
-        public int height;
-    }
-
     public static class Screen
     {
-        public static int width { get; private set; } = 1920;
+        public static int width { get; } = 1920;
 
-        public static int height { get; private set; } = 1080;
-
-        public static float dpi => 96f;
-
-        public static bool fullScreen { get; set; }
-
-        public static Resolution currentResolution => new() { width = width, height = height };
-
-        public static void SetResolution(int width, int height, bool fullscreen)
-        {
-            Screen.width = width;
-            Screen.height = height;
-            fullScreen = fullscreen;
-        }
+        public static int height { get; } = 1080;
     }
 
     /// <summary>Layers: Unity's built-in names plus those the project settings add (the host sets them).</summary>
@@ -68,11 +49,7 @@ namespace UnityEngine
             _names[5] = "UI";
         }
 
-        public int value
-        {
-            get => m_Mask;
-            set => m_Mask = value;
-        }
+        public int value => m_Mask;
 
         public static implicit operator int(LayerMask mask) => mask.m_Mask;
 
@@ -82,11 +59,6 @@ namespace UnityEngine
         public static void SetLayerName(int layer, string name) => _names[layer] = name;
 
         public static int NameToLayer(string layerName) => Array.IndexOf(_names, layerName);
-
-        public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? _names[layer] ?? string.Empty : string.Empty;
-
-        public static int GetMask(params string[] layerNames) =>
-            layerNames.Select(NameToLayer).Where(i => i >= 0).Aggregate(0, (m, i) => m | (1 << i));
     }
 
     /// <summary>Preferences kept in a JSON file under the persistent data path.</summary>
@@ -122,30 +94,14 @@ namespace UnityEngine
 
         public static void SetString(string key, string value) => Set(key, value);
 
-        public static void SetInt(string key, int value) => Set(key, value);
-
-        public static void SetFloat(string key, float value) => Set(key, value);
-
         public static string GetString(string key, string defaultValue = "") =>
             Values.TryGetValue(key, out var v) ? Convert.ToString(v) : defaultValue;
-
-        public static int GetInt(string key, int defaultValue = 0) =>
-            Values.TryGetValue(key, out var v) ? Convert.ToInt32(v) : defaultValue;
-
-        public static float GetFloat(string key, float defaultValue = 0f) =>
-            Values.TryGetValue(key, out var v) ? Convert.ToSingle(v) : defaultValue;
 
         public static bool HasKey(string key) => Values.ContainsKey(key);
 
         public static void DeleteKey(string key)
         {
             Values.Remove(key);
-            Save();
-        }
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
             Save();
         }
     }
@@ -211,8 +167,5 @@ namespace UnityEngine
         public static T FromJson<T>(string json) => JsonConvert.DeserializeObject<T>(json, Settings());
 
         public static object FromJson(string json, Type type) => JsonConvert.DeserializeObject(json, type, Settings());
-
-        public static void FromJsonOverwrite(string json, object objectToOverwrite) =>
-            JsonConvert.PopulateObject(json, objectToOverwrite, Settings());
     }
 }

@@ -1,14 +1,10 @@
 // Stand-in for Unity's UnityEngine.RectTransform (engine not shipped): anchors, pivot and the rect
 // maths of UI layout.
-using System;
-
 namespace UnityEngine
 {
     public sealed class RectTransform : Transform
     {
         public enum Axis { Horizontal, Vertical }
-
-        public enum Edge { Left, Right, Top, Bottom }
 
         private Vector2 _anchorMin = new(0.5f, 0.5f);
         private Vector2 _anchorMax = new(0.5f, 0.5f);
@@ -16,8 +12,6 @@ namespace UnityEngine
         private Vector2 _anchoredPosition;
         private Vector2 _sizeDelta = new(100f, 100f);
         private float _z;
-
-        public static event Action<RectTransform> reapplyDrivenProperties;
 
         private RectTransform ParentRect => parent as RectTransform;
 
@@ -30,16 +24,6 @@ namespace UnityEngine
         public Vector2 anchoredPosition { get => _anchoredPosition; set => _anchoredPosition = value; }
 
         public Vector2 sizeDelta { get => _sizeDelta; set => _sizeDelta = value; }
-
-        public Vector3 anchoredPosition3D
-        {
-            get => new(_anchoredPosition.x, _anchoredPosition.y, _z);
-            set
-            {
-                _anchoredPosition = new Vector2(value.x, value.y);
-                _z = value.z;
-            }
-        }
 
         private Vector2 ParentSize => ParentRect != null ? ParentRect.rect.size : Vector2.zero;
 
@@ -118,25 +102,6 @@ namespace UnityEngine
             _sizeDelta = s;
         }
 
-        public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
-        {
-            var axis = edge == Edge.Top || edge == Edge.Bottom ? 1 : 0;
-            var end = edge == Edge.Top || edge == Edge.Right;
-            var anchor = end ? 1f : 0f;
-            var min = _anchorMin;
-            var max = _anchorMax;
-            min[axis] = anchor;
-            max[axis] = anchor;
-            _anchorMin = min;
-            _anchorMax = max;
-            var sd = _sizeDelta;
-            sd[axis] = size;
-            _sizeDelta = sd;
-            var ap = _anchoredPosition;
-            ap[axis] = end ? -inset - size * (1f - _pivot[axis]) : inset + size * _pivot[axis];
-            _anchoredPosition = ap;
-        }
-
         public void GetLocalCorners(Vector3[] fourCornersArray)
         {
             var r = rect;
@@ -154,8 +119,6 @@ namespace UnityEngine
             for (var i = 0; i < 4; i++)
                 fourCornersArray[i] = m.MultiplyPoint3x4(fourCornersArray[i]);
         }
-
-        public void ForceUpdateRectTransforms() { }
 
         internal override void CopyFrom(Transform other)
         {

@@ -15,9 +15,7 @@ namespace UnityEngine
 
         public float progress { get; internal set; }
 
-        public int priority { get; set; }
-
-        public bool allowSceneActivation { get; set; } = true;
+        public bool allowSceneActivation { get; } = true;
 
         public event Action<AsyncOperation> completed
         {
@@ -107,14 +105,6 @@ namespace UnityEngine.SceneManagement
 
         public int buildIndex => Data?.BuildIndex ?? -1;
 
-        public bool isLoaded => Data?.IsLoaded ?? false;
-
-        public bool isDirty => false;
-
-        public int rootCount => Data?.RootTransforms.Count ?? 0;
-
-        public bool IsValid() => Data != null;
-
         public GameObject[] GetRootGameObjects() =>
             Data?.RootTransforms.Select(t => t.gameObject).ToArray() ?? Array.Empty<GameObject>();
 
@@ -130,18 +120,12 @@ namespace UnityEngine.SceneManagement
 
         public override int GetHashCode() => _handle;
 
-        public static bool operator ==(Scene a, Scene b) => a._handle == b._handle;
-
-        public static bool operator !=(Scene a, Scene b) => a._handle != b._handle;
-
         public override string ToString() => name;
     }
 
     public static class SceneUtility
     {
         public static string GetScenePathByBuildIndex(int buildIndex) => SceneManager.PathOf(buildIndex);
-
-        public static int GetBuildIndexByScenePath(string scenePath) => SceneManager.IndexOf(scenePath);
     }
 
     public static class SceneManager
@@ -166,7 +150,6 @@ namespace UnityEngine.SceneManagement
 
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
         public static event Action<Scene> sceneUnloaded;
-        public static event Action<Scene, Scene> activeSceneChanged;
 
         // ---------- host side ----------
 
@@ -232,11 +215,7 @@ namespace UnityEngine.SceneManagement
             _dontDestroy.AddRoot(root);
         }
 
-        public static int sceneCount => _scenes.Count(s => s.IsLoaded);
-
         public static int sceneCountInBuildSettings => _builds.Count;
-
-        public static int loadedSceneCount => sceneCount;
 
         public static Scene GetActiveScene() => ActiveData.Scene;
 
@@ -245,29 +224,8 @@ namespace UnityEngine.SceneManagement
             var data = Find(scene.handle);
             if (data == null || !data.IsLoaded || data == _dontDestroy)
                 return false;
-            var previous = _active;
             _active = data;
-            if (previous != data)
-                activeSceneChanged?.Invoke(previous?.Scene ?? default, data.Scene);
             return true;
-        }
-
-        public static Scene GetSceneAt(int index) => _scenes.Where(s => s.IsLoaded).ElementAt(index).Scene;
-
-        public static Scene GetSceneByName(string name) => _scenes.FirstOrDefault(s => s.Name == name)?.Scene ?? default;
-
-        public static Scene GetSceneByPath(string scenePath) => _scenes.FirstOrDefault(s => s.Path == scenePath)?.Scene ?? default;
-
-        public static Scene GetSceneByBuildIndex(int buildIndex) => _scenes.FirstOrDefault(s => s.BuildIndex == buildIndex)?.Scene ?? default;
-
-        public static void MoveGameObjectToScene(GameObject go, Scene scene)
-        {
-            var data = Find(scene.handle);
-            if (data == null || go.transform.parent != null)
-                return;
-            go.SceneData?.RemoveRoot(go);
-            go.transform.MoveToScene(data);
-            data.AddRoot(go);
         }
 
         // ---------- loading ----------
@@ -317,17 +275,6 @@ namespace UnityEngine.SceneManagement
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneParameters parameters) => Queue(Resolve(sceneName), parameters.loadSceneMode);
 
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneParameters parameters) => Queue(Resolve(sceneBuildIndex), parameters.loadSceneMode);
-
-        public static AsyncOperation UnloadSceneAsync(Scene scene)
-        {
-            var op = new AsyncOperation();
-            _pending.Add(new Pending { Unload = true, Handle = scene.handle, Operation = op });
-            return op;
-        }
-
-        public static AsyncOperation UnloadSceneAsync(string sceneName) => UnloadSceneAsync(GetSceneByName(sceneName).IsValid() ? GetSceneByName(sceneName) : GetSceneByPath(sceneName));
-
-        public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) => UnloadSceneAsync(GetSceneByBuildIndex(sceneBuildIndex));
 
         /// <summary>Runs the loads and unloads queued so far; called at the start of each frame.</summary>
         internal static void ProcessPendingLoads()

@@ -14,19 +14,14 @@ namespace UnityEngine
 
         /// <summary>Scaled frame time; inside FixedUpdate it is the fixed step, as in Unity.</summary>
         public static float deltaTime => inFixedTimeStep ? fixedDeltaTime : _deltaTime;
-        public static float smoothDeltaTime => _deltaTime;
         public static float unscaledDeltaTime { get; private set; }
         public static float fixedDeltaTime { get; set; } = 1f / 60f;
-        public static float fixedUnscaledDeltaTime => fixedDeltaTime;
-        public static float maximumDeltaTime { get; set; } = 1f / 3f;
         public static float time { get; private set; }
         public static double timeAsDouble => time;
         public static float fixedTime { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static double unscaledTimeAsDouble => unscaledTime;
         public static float realtimeSinceStartup { get; private set; }
         public static double realtimeSinceStartupAsDouble => realtimeSinceStartup;
-        public static float timeSinceLevelLoad => time - LevelLoadTime;
         public static int frameCount { get; private set; }
         public static bool inFixedTimeStep { get; internal set; }
 

@@ -9,9 +9,6 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
-    public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
 
     public enum UnityEventCallState { Off, EditorAndRuntime, RuntimeOnly }
 
@@ -77,14 +74,6 @@ namespace UnityEngine.Events
         [NonSerialized] private List<Delegate> _listeners;
 
         private List<Delegate> Listeners => _listeners ??= new List<Delegate>();
-
-        public int GetPersistentEventCount() => m_PersistentCalls.Count;
-
-        public Object GetPersistentTarget(int index) => m_PersistentCalls[index].m_Target;
-
-        public string GetPersistentMethodName(int index) => m_PersistentCalls[index].m_MethodName;
-
-        public void SetPersistentListenerState(int index, UnityEventCallState state) => m_PersistentCalls[index].m_CallState = state;
 
         public void RemoveAllListeners() => _listeners?.Clear();
 
@@ -153,36 +142,6 @@ namespace UnityEngine.Events
 
         public void Invoke(T0 arg0) => InvokeAll(new object[] { arg0 });
     }
-
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1> call) => AddDelegate(call);
-
-        public void RemoveListener(UnityAction<T0, T1> call) => RemoveDelegate(call);
-
-        public void Invoke(T0 arg0, T1 arg1) => InvokeAll(new object[] { arg0, arg1 });
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1, T2> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1, T2> call) => AddDelegate(call);
-
-        public void RemoveListener(UnityAction<T0, T1, T2> call) => RemoveDelegate(call);
-
-        public void Invoke(T0 arg0, T1 arg1, T2 arg2) => InvokeAll(new object[] { arg0, arg1, arg2 });
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1, T2, T3> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1, T2, T3> call) => AddDelegate(call);
-
-        public void RemoveListener(UnityAction<T0, T1, T2, T3> call) => RemoveDelegate(call);
-
-        public void Invoke(T0 arg0, T1 arg1, T2 arg2, T3 arg3) => InvokeAll(new object[] { arg0, arg1, arg2, arg3 });
-    }
 }
 
 namespace UnityEditor.Events
@@ -198,22 +157,7 @@ namespace UnityEditor.Events
         public static void AddPersistentListener<T0>(UnityEvent<T0> unityEvent, UnityAction<T0> call) =>
             unityEvent.AddPersistent(call, PersistentListenerMode.EventDefined, null);
 
-        public static void AddVoidPersistentListener(UnityEventBase unityEvent, UnityAction call) =>
-            unityEvent.AddPersistent(call, PersistentListenerMode.Void, null);
-
-        public static void AddIntPersistentListener(UnityEventBase unityEvent, UnityAction<int> call, int argument) =>
-            unityEvent.AddPersistent(call, PersistentListenerMode.Int, argument);
-
-        public static void AddFloatPersistentListener(UnityEventBase unityEvent, UnityAction<float> call, float argument) =>
-            unityEvent.AddPersistent(call, PersistentListenerMode.Float, argument);
-
-        public static void AddStringPersistentListener(UnityEventBase unityEvent, UnityAction<string> call, string argument) =>
-            unityEvent.AddPersistent(call, PersistentListenerMode.String, argument);
-
         public static void AddBoolPersistentListener(UnityEventBase unityEvent, UnityAction<bool> call, bool argument) =>
             unityEvent.AddPersistent(call, PersistentListenerMode.Bool, argument);
-
-        public static void AddObjectPersistentListener<T>(UnityEventBase unityEvent, UnityAction<T> call, T argument) where T : UnityEngine.Object =>
-            unityEvent.AddPersistent(call, PersistentListenerMode.Object, argument);
     }
 }

@@ -25,12 +25,6 @@ namespace UnityEngine
         /// <summary>The Rigidbody on this object or the nearest parent that has one.</summary>
         public Rigidbody attachedRigidbody => gameObject != null ? gameObject.GetComponentInParent<Rigidbody>(true) : null;
 
-        /// <summary>World-space axis-aligned box around the collider.</summary>
-        public Bounds bounds => IsLive ? GetShape().Bounds : default;
-
-        /// <summary>The point on the collider nearest to <paramref name="position"/> (the point itself when inside).</summary>
-        public Vector3 ClosestPoint(Vector3 position) => PhysicsGeometry.ClosestPoint(GetShape(), position);
-
         internal bool IsLive => !IsDestroyed && m_Enabled && gameObject != null && gameObject.activeInHierarchy;
 
         internal PhysicsShape GetShape() => GetShape(transform.position, transform.rotation);

@@ -29,10 +29,6 @@ namespace UnityEngine
         public Collider collider => _collider;
 
         public int colliderInstanceID => _collider != null ? _collider.GetInstanceID() : 0;
-
-        public Transform transform => _collider != null ? _collider.transform : null;
-
-        public Rigidbody rigidbody => _collider != null ? _collider.attachedRigidbody : null;
     }
 
     public static class Physics

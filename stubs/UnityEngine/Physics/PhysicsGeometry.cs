@@ -58,23 +58,6 @@ namespace UnityEngine
             return a + ab * t;
         }
 
-        /// <summary>The point of the shape nearest to p (p itself when inside).</summary>
-        public static Vector3 ClosestPoint(in PhysicsShape s, Vector3 p)
-        {
-            if (s.Kind == PhysicsShapeKind.Capsule)
-            {
-                var q = ClosestOnSegment(s.P0, s.P1, p);
-                var d = p - q;
-                var m = d.magnitude;
-                return m <= s.Radius ? p : q + d * (s.Radius / m);
-            }
-            var inv = Quaternion.Inverse(s.Rotation);
-            var local = inv * (p - s.Center);
-            var he = s.HalfExtents;
-            local = new Vector3(Mathf.Clamp(local.x, -he.x, he.x), Mathf.Clamp(local.y, -he.y, he.y), Mathf.Clamp(local.z, -he.z, he.z));
-            return s.Center + s.Rotation * local;
-        }
-
         /// <summary>Closest points of two segments.</summary>
         public static void SegmentSegment(Vector3 a0, Vector3 a1, Vector3 b0, Vector3 b1, out Vector3 pa, out Vector3 pb)
         {

@@ -20,12 +20,6 @@ namespace UnityEngine
 
         public Rigidbody() => Physics.Track(this);
 
-        public float mass
-        {
-            get => m_Mass;
-            set => m_Mass = Mathf.Max(value, 1e-7f);
-        }
-
         public bool useGravity
         {
             get => m_UseGravity;
@@ -38,23 +32,7 @@ namespace UnityEngine
             set => m_IsKinematic = value;
         }
 
-        public Vector3 velocity
-        {
-            get => _velocity;
-            set => _velocity = value;
-        }
-
-        public Vector3 position
-        {
-            get => transform.position;
-            set => transform.position = value;
-        }
-
-        public Quaternion rotation
-        {
-            get => transform.rotation;
-            set => transform.rotation = value;
-        }
+        public Vector3 velocity => _velocity;
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {

@@ -53,11 +53,7 @@ namespace UnityEngine
             set => m_FarClipPlane = value;
         }
 
-        public int cullingMask
-        {
-            get => m_CullingMask;
-            set => m_CullingMask = value;
-        }
+        public int cullingMask => m_CullingMask;
 
         /// <summary>Where Render draws; null draws to the screen.</summary>
         public RenderTexture targetTexture
@@ -71,13 +67,7 @@ namespace UnityEngine
         public int pixelHeight => m_TargetTexture != null ? m_TargetTexture.height : Screen.height;
 
         /// <summary>Width over height: the pixel size's unless set.</summary>
-        public float aspect
-        {
-            get => _aspect ?? (pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f);
-            set => _aspect = value;
-        }
-
-        public void ResetAspect() => _aspect = null;
+        public float aspect => _aspect ?? (pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f);
 
         /// <summary>World to camera space, which looks down -Z (the transform's scale is ignored).</summary>
         public Matrix4x4 worldToCameraMatrix =>
@@ -111,8 +101,6 @@ namespace UnityEngine
             var view = onNear * (position.z / -onNear.z);
             return worldToCameraMatrix.inverse.MultiplyPoint3x4(view);
         }
-
-        public Vector3 ScreenToWorldPoint(Vector3 position) => ViewportToWorldPoint(ScreenToViewport(position));
 
         /// <summary>A ray from the near plane through the viewport point.</summary>
         public Ray ViewportPointToRay(Vector3 position)

@@ -17,11 +17,6 @@ namespace UnityEngine
 
         public float pixelsPerUnit { get; private set; }
 
-        /// <summary>The sprite's extent in world units around its pivot.</summary>
-        public Bounds bounds => new(
-            new Vector3((rect.width * 0.5f - pivot.x) / pixelsPerUnit, (rect.height * 0.5f - pivot.y) / pixelsPerUnit, 0f),
-            new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0f));
-
         /// <param name="pivot">Normalized (0..1) inside <paramref name="rect"/>, as in Unity.</param>
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
         {

@@ -6,8 +6,6 @@ namespace UnityEngine
 {
     public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
 
-    public enum TextureWrapMode { Repeat = 0, Clamp = 1, Mirror = 2, MirrorOnce = 3 }
-
     /// <summary>The 8-bit formats the stand-in keeps; the raw byte layout follows the name.</summary>
     public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5, BGRA32 = 14 }
 
@@ -28,8 +26,6 @@ namespace UnityEngine
         public int height => _height;
 
         public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-
-        public TextureWrapMode wrapMode { get; set; } = TextureWrapMode.Repeat;
 
         public virtual GraphicsFormat graphicsFormat => GraphicsFormat.R8G8B8A8_SRGB;
 
@@ -70,8 +66,6 @@ namespace UnityEngine
         }
 
         internal static int BytesPerPixel(PixelLayout layout) => layout == PixelLayout.RGB ? 3 : 4;
-
-        internal int RawDataSize => _width * _height * BytesPerPixel(Layout);
 
         /// <summary>The pixels as raw bytes in this texture's layout, bottom row first (what the GPU would hold).</summary>
         internal byte[] EncodeRaw()
@@ -164,8 +158,6 @@ namespace UnityEngine
             Allocate(width, height);
         }
 
-        public TextureFormat format => _format;
-
         public override GraphicsFormat graphicsFormat => _format switch
         {
             TextureFormat.BGRA32 => GraphicsFormat.B8G8R8A8_SRGB,
@@ -192,19 +184,6 @@ namespace UnityEngine
         /// <summary>Pixels store 8 bits per channel, so what is read back is the colour rounded to bytes.</summary>
         private Color32 Store(Color c) => _format == TextureFormat.RGB24 ? new Color32(((Color32)c).r, ((Color32)c).g, ((Color32)c).b, 255) : c;
 
-        public Color GetPixel(int x, int y)
-        {
-            CheckReadable();
-            return PixelClamped(x, y);
-        }
-
-        public void SetPixel(int x, int y, Color color)
-        {
-            CheckReadable();
-            if (x >= 0 && x < width && y >= 0 && y < height)
-                Pixels[y * width + x] = Store(color);
-        }
-
         public Color[] GetPixels()
         {
             CheckReadable();
@@ -224,15 +203,6 @@ namespace UnityEngine
         {
             CheckReadable();
             return (Color32[])Pixels.Clone();
-        }
-
-        public void SetPixels32(Color32[] colors)
-        {
-            CheckReadable();
-            if (colors == null || colors.Length < Pixels.Length)
-                throw new ArgumentException("Array size must be at least width*height");
-            for (var i = 0; i < Pixels.Length; i++)
-                Pixels[i] = _format == TextureFormat.RGB24 ? new Color32(colors[i].r, colors[i].g, colors[i].b, 255) : colors[i];
         }
 
         /// <summary>Uploads to the GPU in Unity; here the CPU buffer is the texture, so only readability changes.</summary>
@@ -324,8 +294,6 @@ namespace UnityEngine
             _created = true;
             return true;
         }
-
-        public bool IsCreated() => _created;
 
         /// <summary>Frees the GPU memory in Unity: the contents are lost.</summary>
         public void Release()

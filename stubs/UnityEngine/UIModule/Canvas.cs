@@ -20,15 +20,9 @@ namespace UnityEngine
         internal static readonly List<Canvas> Enabled = new();
 
         [SerializeField] private RenderMode m_RenderMode;
-        [SerializeField] private Camera m_Camera;
-        [SerializeField] private float m_PlaneDistance = 100f;
-        [SerializeField] private bool m_PixelPerfect;
         [SerializeField] private bool m_OverrideSorting;
         [SerializeField] private int m_SortingOrder;
-        [SerializeField] private int m_TargetDisplay;
-        [SerializeField] private string m_SortingLayerName = "Default";
         [SerializeField] private float m_ScaleFactor = 1f;
-        [SerializeField] private float m_ReferencePixelsPerUnit = 100f;
 
         static Canvas() => UIFrame.EnsureHooks();
 
@@ -42,32 +36,12 @@ namespace UnityEngine
             }
         }
 
-        public Camera worldCamera { get => m_Camera; set => m_Camera = value; }
-
-        public float planeDistance { get => m_PlaneDistance; set => m_PlaneDistance = value; }
-
-        public bool pixelPerfect { get => m_PixelPerfect; set => m_PixelPerfect = value; }
-
-        public bool overrideSorting { get => m_OverrideSorting; set => m_OverrideSorting = value; }
+        public bool overrideSorting => m_OverrideSorting;
 
         public int sortingOrder { get => m_SortingOrder; set => m_SortingOrder = value; }
 
-        public int targetDisplay { get => m_TargetDisplay; set => m_TargetDisplay = value; }
-
-        public string sortingLayerName { get => m_SortingLayerName; set => m_SortingLayerName = value; }
-
-        public float referencePixelsPerUnit { get => m_ReferencePixelsPerUnit; set => m_ReferencePixelsPerUnit = value; }
-
         /// <summary>Scale of a root canvas (what a CanvasScaler would drive); nested canvases report their root's.</summary>
-        public float scaleFactor
-        {
-            get => isRootCanvas ? m_ScaleFactor : rootCanvas.scaleFactor;
-            set
-            {
-                m_ScaleFactor = value > 0f ? value : 1f;
-                SyncToScreen();
-            }
-        }
+        public float scaleFactor => isRootCanvas ? m_ScaleFactor : rootCanvas.scaleFactor;
 
         private Canvas ParentCanvas => transform.parent != null ? transform.parent.GetComponentInParent<Canvas>(true) : null;
 
@@ -94,13 +68,6 @@ namespace UnityEngine
                 return ParentCanvas.EffectiveSortingOrder;
             }
         }
-
-        public Rect pixelRect => new(0f, 0f, Screen.width, Screen.height);
-
-        public int renderOrder => Enabled.IndexOf(this);
-
-        /// <summary>Runs the UI layout pass now, as Unity does before rendering.</summary>
-        public static void ForceUpdateCanvases() => UIFrame.UpdateCanvases();
 
         private void Awake() => SyncToScreen();
 

@@ -17,7 +17,7 @@ namespace UnityEngine
 
         public bool blocksRaycasts { get => m_BlocksRaycasts; set => m_BlocksRaycasts = value; }
 
-        public bool ignoreParentGroups { get => m_IgnoreParentGroups; set => m_IgnoreParentGroups = value; }
+        public bool ignoreParentGroups => m_IgnoreParentGroups;
 
         public bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera) => m_BlocksRaycasts;
 

@@ -6,18 +6,6 @@ namespace UnityEngine
     {
         private Color _color = Color.white;
 
-        public bool cull { get; set; }
-
-        public bool cullTransparentMesh { get; set; }
-
-        public Color GetColor() => _color;
-
-        public void SetColor(Color color) => _color = color;
-
-        public float GetAlpha() => _color.a;
-
         public void SetAlpha(float alpha) => _color.a = alpha;
-
-        public void Clear() { }
     }
 }

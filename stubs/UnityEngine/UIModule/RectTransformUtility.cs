@@ -36,8 +36,5 @@ namespace UnityEngine
 
         public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam) =>
             ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out var local) && rect.rect.Contains(local);
-
-        /// <summary>Screen position of a world point: x/y for screen-space UI (the camera is not consulted).</summary>
-        public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint) => new(worldPoint.x, worldPoint.y);
     }
 }

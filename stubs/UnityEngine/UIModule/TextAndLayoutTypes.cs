@@ -1,5 +1,5 @@
-// Stand-in for Unity's UnityEngine.TextAnchor, FontStyle and RectOffset (engine not shipped): the small
-// value types UI layout and legacy text use.
+// Stand-in for Unity's UnityEngine.TextAnchor and RectOffset (engine not shipped): the small
+// value types UI layout uses.
 using System;
 
 namespace UnityEngine
@@ -11,8 +11,6 @@ namespace UnityEngine
         LowerLeft, LowerCenter, LowerRight,
     }
 
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-
     [Serializable]
     public class RectOffset
     {
@@ -23,17 +21,7 @@ namespace UnityEngine
 
         public RectOffset() { }
 
-        public RectOffset(int left, int right, int top, int bottom)
-        {
-            m_Left = left;
-            m_Right = right;
-            m_Top = top;
-            m_Bottom = bottom;
-        }
-
-        public int left { get => m_Left; set => m_Left = value; }
-
-        public int right { get => m_Right; set => m_Right = value; }
+        public int left => m_Left;
 
         public int top { get => m_Top; set => m_Top = value; }
 
