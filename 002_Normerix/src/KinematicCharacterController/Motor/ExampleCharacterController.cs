@@ -33,10 +33,7 @@ namespace KinematicCharacterController.Examples
         public float BonusOrientationSharpness = 10f;
         public Vector3 Gravity = new(0f, -30f, 0f);
         public Transform MeshRoot;
-        public Transform CameraFollowPoint;
         public float CrouchedCapsuleHeight = 1f;
-
-        public CharacterState CurrentCharacterState { get; private set; } = CharacterState.Default;
 
         private readonly Collider[] _probedColliders = new Collider[8];
         private Vector3 _moveInputVector;

@@ -54,10 +54,6 @@ namespace KinematicCharacterController
         private Quaternion _transientRotation = Quaternion.identity;
         private bool _mustUnground;
         private float _mustUngroundTimeCounter;
-        private bool _movePositionDirty;
-        private Vector3 _movePositionTarget;
-        private bool _moveRotationDirty;
-        private Quaternion _moveRotationTarget;
 
         public float CapsuleRadius => _capsuleRadius;
         public float CapsuleHeight => _capsuleHeight;
@@ -68,7 +64,6 @@ namespace KinematicCharacterController
 
         public Vector3 CharacterUp => _transientRotation * Vector3.up;
         public Vector3 CharacterForward => _transientRotation * Vector3.forward;
-        public Vector3 CharacterRight => _transientRotation * Vector3.right;
 
         /// <summary>Velocity of the attached rigidbody at the character's position.</summary>
         public Vector3 AttachedRigidbodyVelocity { get; private set; }
@@ -102,38 +97,11 @@ namespace KinematicCharacterController
             Capsule.center = new Vector3(0f, _capsuleYOffset, 0f);
         }
 
-        /// <summary>Teleports the character (no collisions on the way).</summary>
-        public void SetPosition(Vector3 position, bool bypassInterpolation = true)
-        {
-            transform.position = position;
-            _transientPosition = position;
-        }
-
-        public void SetRotation(Quaternion rotation, bool bypassInterpolation = true)
-        {
-            transform.rotation = rotation;
-            _transientRotation = rotation;
-        }
-
         public void SetPositionAndRotation(Vector3 position, Quaternion rotation, bool bypassInterpolation = true)
         {
             transform.SetPositionAndRotation(position, rotation);
             _transientPosition = position;
             _transientRotation = rotation;
-        }
-
-        /// <summary>Moves toward the position during the next update, with collisions, instead of by BaseVelocity.</summary>
-        public void MoveCharacter(Vector3 toPosition)
-        {
-            _movePositionDirty = true;
-            _movePositionTarget = toPosition;
-        }
-
-        /// <summary>Turns to the rotation at the next update, before UpdateRotation.</summary>
-        public void RotateCharacter(Quaternion toRotation)
-        {
-            _moveRotationDirty = true;
-            _moveRotationTarget = toRotation;
         }
 
         /// <summary>Stops ground probing and snapping for the given time, so a jump can leave the ground.</summary>
@@ -199,27 +167,12 @@ namespace KinematicCharacterController
         {
             if (CharacterController == null)
                 return;
-            if (_moveRotationDirty)
-            {
-                _transientRotation = _moveRotationTarget;
-                _moveRotationDirty = false;
-            }
             CharacterController.UpdateRotation(ref _transientRotation, deltaTime);
             CharacterController.UpdateVelocity(ref BaseVelocity, deltaTime);
             if (BaseVelocity.sqrMagnitude < 1e-8f)
                 BaseVelocity = Vector3.zero;
 
-            if (_movePositionDirty)
-            {
-                var move = _movePositionTarget - _transientPosition;
-                var moveVelocity = deltaTime > 0f ? move / deltaTime : Vector3.zero;
-                Move(ref moveVelocity, deltaTime);
-                _movePositionDirty = false;
-            }
-            else
-            {
-                Move(ref BaseVelocity, deltaTime);
-            }
+            Move(ref BaseVelocity, deltaTime);
 
             CharacterController.AfterCharacterUpdate(deltaTime);
         }

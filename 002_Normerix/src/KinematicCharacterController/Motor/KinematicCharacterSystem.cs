@@ -36,8 +36,6 @@ namespace KinematicCharacterController
             _instance = go.AddComponent<KinematicCharacterSystem>();
         }
 
-        public static KinematicCharacterSystem GetInstance() => _instance;
-
         public static void RegisterCharacterMotor(KinematicCharacterMotor motor)
         {
             EnsureCreation();
