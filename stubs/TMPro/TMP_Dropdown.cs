@@ -18,21 +18,12 @@ namespace TMPro
         {
             [SerializeField] private string m_Text;
             [SerializeField] private Sprite m_Image;
-            [SerializeField] private Color m_Color = Color.white;
 
             public OptionData() { }
 
             public OptionData(string text) => m_Text = text;
 
             public OptionData(Sprite image) => m_Image = image;
-
-            public OptionData(string text, Sprite image)
-            {
-                m_Text = text;
-                m_Image = image;
-            }
-
-            public OptionData(string text, Sprite image, Color color) : this(text, image) => m_Color = color;
 
             public string text => m_Text;
 

@@ -5,15 +5,9 @@ using System.Collections.Generic;
 
 namespace Unity.Collections
 {
-    public enum Allocator { Invalid = 0, None = 1, Temp = 2, TempJob = 3, Persistent = 4 }
-
     public struct NativeArray<T> : IDisposable, IEnumerable<T> where T : struct
     {
         private T[] _array;
-
-        public NativeArray(int length, Allocator allocator) => _array = new T[length];
-
-        public NativeArray(T[] array, Allocator allocator) => _array = (T[])array.Clone();
 
         /// <summary>Wraps an array without copying (readback results).</summary>
         internal NativeArray(T[] array) => _array = array;

@@ -56,15 +56,11 @@ namespace UnityEngine
         public readonly float height;
 
         public SpaceAttribute() => height = 8f;
-
-        public SpaceAttribute(float height) => this.height = height;
     }
 
     public sealed class MultilineAttribute : PropertyAttribute
     {
         public MultilineAttribute() { }
-
-        public MultilineAttribute(int lines) { }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
@@ -95,10 +91,6 @@ namespace UnityEngine
         public readonly string menuItem;
 
         public ContextMenu(string itemName) => menuItem = itemName;
-
-        public ContextMenu(string itemName, bool isValidateFunction) => menuItem = itemName;
-
-        public ContextMenu(string itemName, bool isValidateFunction, int priority) => menuItem = itemName;
     }
 
     [AttributeUsage(AttributeTargets.Class)]
@@ -117,19 +109,6 @@ namespace UnityEngine
         public Type m_Type2;
 
         public RequireComponent(Type requiredComponent) => m_Type0 = requiredComponent;
-
-        public RequireComponent(Type requiredComponent, Type requiredComponent2)
-        {
-            m_Type0 = requiredComponent;
-            m_Type1 = requiredComponent2;
-        }
-
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3)
-        {
-            m_Type0 = requiredComponent;
-            m_Type1 = requiredComponent2;
-            m_Type2 = requiredComponent3;
-        }
     }
 
     [AttributeUsage(AttributeTargets.Class)]

@@ -56,12 +56,6 @@ namespace UnityEngine.SceneManagement
             loadSceneMode = mode;
             localPhysicsMode = LocalPhysicsMode.None;
         }
-
-        public LoadSceneParameters(LoadSceneMode mode, LocalPhysicsMode physicsMode)
-        {
-            loadSceneMode = mode;
-            localPhysicsMode = physicsMode;
-        }
     }
 
     /// <summary>The stand-in's record of one scene: its roots and whether its objects live.</summary>

@@ -15,7 +15,6 @@ namespace UnityEngine
 
         public Rect(float x, float y, float width, float height) { _x = x; _y = y; _width = width; _height = height; }
         public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y) { }
-        public Rect(Rect source) : this(source._x, source._y, source._width, source._height) { }
 
         public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax) => new(xmin, ymin, xmax - xmin, ymax - ymin);
 

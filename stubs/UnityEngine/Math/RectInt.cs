@@ -13,7 +13,6 @@ namespace UnityEngine
         private int _height;
 
         public RectInt(int xMin, int yMin, int width, int height) { _x = xMin; _y = yMin; _width = width; _height = height; }
-        public RectInt(Vector2Int position, Vector2Int size) : this(position.x, position.y, size.x, size.y) { }
 
         public int x => _x;
         public int y => _y;
