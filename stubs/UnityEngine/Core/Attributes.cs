@@ -15,7 +15,6 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
     public abstract class PropertyAttribute : Attribute
     {
-        public int order { get; set; }
     }
 
     public sealed class HeaderAttribute : PropertyAttribute
@@ -57,32 +56,12 @@ namespace UnityEngine
         public readonly float height;
 
         public SpaceAttribute() => height = 8f;
-
-        public SpaceAttribute(float height) => this.height = height;
-    }
-
-    public sealed class TextAreaAttribute : PropertyAttribute
-    {
-        public TextAreaAttribute() { }
-
-        public TextAreaAttribute(int minLines, int maxLines) { }
     }
 
     public sealed class MultilineAttribute : PropertyAttribute
     {
         public MultilineAttribute() { }
-
-        public MultilineAttribute(int lines) { }
     }
-
-    public sealed class ColorUsageAttribute : PropertyAttribute
-    {
-        public ColorUsageAttribute(bool showAlpha) { }
-
-        public ColorUsageAttribute(bool showAlpha, bool hdr) { }
-    }
-
-    public sealed class DelayedAttribute : PropertyAttribute { }
 
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class InspectorNameAttribute : PropertyAttribute
@@ -112,10 +91,6 @@ namespace UnityEngine
         public readonly string menuItem;
 
         public ContextMenu(string itemName) => menuItem = itemName;
-
-        public ContextMenu(string itemName, bool isValidateFunction) => menuItem = itemName;
-
-        public ContextMenu(string itemName, bool isValidateFunction, int priority) => menuItem = itemName;
     }
 
     [AttributeUsage(AttributeTargets.Class)]
@@ -134,52 +109,10 @@ namespace UnityEngine
         public Type m_Type2;
 
         public RequireComponent(Type requiredComponent) => m_Type0 = requiredComponent;
-
-        public RequireComponent(Type requiredComponent, Type requiredComponent2)
-        {
-            m_Type0 = requiredComponent;
-            m_Type1 = requiredComponent2;
-        }
-
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3)
-        {
-            m_Type0 = requiredComponent;
-            m_Type1 = requiredComponent2;
-            m_Type2 = requiredComponent3;
-        }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class DisallowMultipleComponent : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class ExecuteAlways : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class ExecuteInEditMode : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class SelectionBaseAttribute : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class AddComponentMenu : Attribute
-    {
-        public AddComponentMenu(string menuName) { }
-
-        public AddComponentMenu(string menuName, int order) { }
-    }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class HelpURLAttribute : Attribute
-    {
-        public HelpURLAttribute(string url) { }
-    }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class IconAttribute : Attribute
-    {
-        public IconAttribute(string path) { }
-    }
 
     public enum RuntimeInitializeLoadType
     {
@@ -200,13 +133,6 @@ namespace UnityEngine
 
         public RuntimeInitializeLoadType loadType { get; private set; }
     }
-
-    public interface ISerializationCallbackReceiver
-    {
-        void OnBeforeSerialize();
-
-        void OnAfterDeserialize();
-    }
 }
 
 namespace UnityEngine.Serialization
@@ -214,14 +140,5 @@ namespace UnityEngine.Serialization
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public sealed class FormerlySerializedAsAttribute : Attribute
     {
-        public FormerlySerializedAsAttribute(string oldName) => this.oldName = oldName;
-
-        public string oldName { get; }
     }
-}
-
-namespace UnityEngine.Scripting
-{
-    [AttributeUsage(AttributeTargets.All)]
-    public sealed class PreserveAttribute : Attribute { }
 }
