@@ -157,6 +157,12 @@ namespace UnityEditor.Events
         public static void AddPersistentListener<T0>(UnityEvent<T0> unityEvent, UnityAction<T0> call) =>
             unityEvent.AddPersistent(call, PersistentListenerMode.EventDefined, null);
 
+        public static void AddVoidPersistentListener(UnityEventBase unityEvent, UnityAction call) =>
+            unityEvent.AddPersistent(call, PersistentListenerMode.Void, null);
+
+        public static void AddIntPersistentListener(UnityEventBase unityEvent, UnityAction<int> call, int argument) =>
+            unityEvent.AddPersistent(call, PersistentListenerMode.Int, argument);
+
         public static void AddBoolPersistentListener(UnityEventBase unityEvent, UnityAction<bool> call, bool argument) =>
             unityEvent.AddPersistent(call, PersistentListenerMode.Bool, argument);
     }

@@ -130,6 +130,14 @@ namespace UnityEngine
             return length - Math.Abs(t - length);
         }
 
+        /// <summary>Shortest difference between two angles in degrees (-180..180].</summary>
+        public static float DeltaAngle(float current, float target)
+        {
+            float delta = Repeat(target - current, 360f);
+            if (delta > 180f) delta -= 360f;
+            return delta;
+        }
+
         /// <summary>2D gradient noise, smooth and deterministic; about 0..1, 0.5 at whole coordinates.</summary>
         public static float PerlinNoise(float x, float y) => PerlinNoiseImpl.Sample(x, y);
 
