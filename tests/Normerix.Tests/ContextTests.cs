@@ -111,7 +111,7 @@ namespace Normerix.Tests
             var seen = 0;
             ContextDatabase.Instance.AddListener(eventId, (_, c) => seen = c.Get(LevelScene.Id("global", "last_item_title")));
 
-            host.Run("wait 1", "key f", "wait 1", "scroll -4", "wait 1");
+            host.Run("wait 1", "key f", "wait 1", "scroll 4", "wait 1");
             var before = Time.time;
             host.Run("key mouse0");
             Assert.InRange(BitConverter.Int32BitsToSingle(Fact(context, "last_input_time")), before, Time.time);

@@ -17,7 +17,7 @@ namespace Normerix.Tests
             var presenter = TestHost.Find<PhotoablePresenter>("PhotoablePresenter").Set("photoMode", mode);
             host.Run("wait 1", "key f", "wait 1");
             if (zoomIn)
-                host.Run("scroll -4", "wait 1");
+                host.Run("scroll 4", "wait 1");
             return (host, presenter.Get<PhotoableModel>("_model"));
         }
 

@@ -55,8 +55,8 @@ namespace Normerix.Tests
             host.Run("click PipelinesTab", "click EditButton", "wait 0.5", "click BlocksButton", "wait 0.5");
         }
 
-        internal static void Capture(TestHost host) => host.Run("wait 1", "key f", "wait 1", "scroll -4", "wait 1", "key mouse0", "wait 2",
-            "scroll 4", "wait 1", "look -62.4 0", "wait 1", "scroll -4", "wait 1", "key mouse0", "wait 2", "scroll 4", "wait 1", "key f", "wait 1");
+        internal static void Capture(TestHost host) => host.Run("wait 1", "key f", "wait 1", "scroll 4", "wait 1", "key mouse0", "wait 2",
+            "scroll -4", "wait 1", "look -62.4 0", "wait 1", "scroll 4", "wait 1", "key mouse0", "wait 2", "scroll -4", "wait 1", "key f", "wait 1");
 
         internal static void Place(TestHost host, params (int item, float x, float y)[] blocks)
         {

@@ -44,14 +44,14 @@ namespace Normerix.Tests
             host.Run("wait 3.5");
             Assert.Contains("[noise 2/0.2]", host.Tree("PlayerVirtualCamera"));
 
-            host.Run("scroll -1", "wait 1");
+            host.Run("scroll 1", "wait 1");
             Assert.Equal(60f, vcam.m_Lens.FieldOfView);
 
             host.Run("key f", "wait 3.5");
             Assert.Contains("[noise 1/0.1]", host.Tree("PlayerVirtualCamera"));
             SharedAssets.CameraShake.Value = 0.5f;
             Assert.Contains("[noise 0.5/0.1]", host.Tree("PlayerVirtualCamera"));
-            host.Run("scroll -4", "wait 1");
+            host.Run("scroll 4", "wait 1");
             Assert.InRange(vcam.m_Lens.FieldOfView, 20f, 20.5f);
             Assert.Equal(vcam.m_Lens.FieldOfView, TestHost.Find<Camera>("InspectionCamera").fieldOfView);
 

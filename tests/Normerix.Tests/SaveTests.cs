@@ -63,7 +63,7 @@ namespace Normerix.Tests
         public void ContinueLoadsTheSavedLevelWithEveryHandlerRestored()
         {
             var first = TestHost.Boot(GameHost.LevelScene);
-            first.Run("wait 1.5", "key f", "wait 1", "scroll -4", "wait 1", "key mouse0", "wait 2", "key f", "wait 1");
+            first.Run("wait 1.5", "key f", "wait 1", "scroll 4", "wait 1", "key mouse0", "wait 2", "key f", "wait 1");
             first.Run("hold d", "wait 1.1", "release d", "wait 3", "click FactButton", "look 100 20", "wait 0.5");
             var hub = TestHost.Find<AnalyserHub>("AnalyserHub");
             var pipeline = Scene.Resolve<PipelinesRepository>().Pipelines[0];

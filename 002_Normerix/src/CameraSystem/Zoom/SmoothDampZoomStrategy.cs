@@ -18,9 +18,9 @@ namespace CameraSystem.Zoom
 
         public float ZoomBy(float delta)
         {
-            // Only the target is clamped to Min..Max; the current value eases toward it, e.g.
-            // Speed 10, delta 1 at target 55 gives 60.
-            _targetValue = Mathf.Clamp(_targetValue + (delta * _config.Speed), _config.Min, _config.Max);
+            // Only the target is clamped to Min..Max; the current value eases toward it. A positive
+            // delta narrows the field of view, e.g. Speed 10, delta 1 at target 55 gives 45.
+            _targetValue = Mathf.Clamp(_targetValue - (delta * _config.Speed), _config.Min, _config.Max);
             _currentValue = Mathf.SmoothDamp(_currentValue, _targetValue, ref _velocity, _config.Smoothness);
 
             return _currentValue;
