@@ -166,8 +166,9 @@ namespace Normerix.Tests
         [Fact]
         public void F1LoadsTheFirstSceneOfTheBuild()
         {
-            _host.Run("key f1", "wait 0.2");
+            _host.Run("key escape", "wait 0.2", "key f1", "wait 0.2");
             Assert.Equal(GameHost.MainMenuScene, SceneManager.GetActiveScene().name);
+            Assert.Equal(1f, Time.timeScale);
             _host.Run("click NewGameButton", "wait 1");
             Assert.Equal(GameHost.IntroScene, SceneManager.GetActiveScene().name);
         }

@@ -81,13 +81,14 @@ namespace InspectionSystem
         }
 
         /// <summary>
-        /// Completes once the machine is back in Idle; from Inspecting or Reset it requests the
-        /// exit, from Finish it only waits for it.
+        /// Completes once the machine is back in Idle; from Start, Inspecting or Reset it requests
+        /// the exit, from Finish it only waits for it.
         /// </summary>
         public async UniTask Close(CancellationToken cancellationToken)
         {
             switch (_stateMachine.ActiveStateName)
             {
+                case InspectionState.Start:
                 case InspectionState.Inspecting:
                 case InspectionState.Reset:
                     _stateMachine.Trigger(InspectionEvent.ExitRequested);

@@ -1,3 +1,4 @@
+using System;
 using System.Threading;
 using Cysharp.Threading.Tasks;
 using Normerix.FunctionalModules;
@@ -51,9 +52,18 @@ namespace Normerix.Gameplay
             await Enable(token);
             _tcs = new UniTaskCompletionSource<PauseResult>();
             
-            // Cancelling the token ends the wait with an exception and skips Disable, leaving the
-            // time scale at zero.
-            var result = await _tcs.Task.AttachExternalCancellation(token);
+            // Cancelling the token ends the wait with an exception, after Disable has restored the
+            // time scale, cursor and input.
+            PauseResult result;
+            try
+            {
+                result = await _tcs.Task.AttachExternalCancellation(token);
+            }
+            catch (OperationCanceledException)
+            {
+                await Disable(CancellationToken.None);
+                throw;
+            }
 
             switch (result)
             {
