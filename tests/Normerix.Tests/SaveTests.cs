@@ -1,4 +1,5 @@
 using System.IO;
+using Cysharp.Threading.Tasks;
 using System.Linq;
 using ContextSystem.ContextProviders;
 using Normerix.Analyser.Lessons;
@@ -114,6 +115,20 @@ namespace Normerix.Tests
             Assert.Equal(GameHost.LevelScene, SceneManager.GetActiveScene().name);
             Assert.True(Vector3.Distance(position, TestHost.Find("Player").transform.position) < 0.01f);
             Assert.DoesNotContain(host.Logs, l => l.Contains("Exception"));
+        }
+
+        [Fact]
+        public void ACompositeStoreLoadsFromTheFirstStoreThatHoldsTheKey()
+        {
+            var host = TestHost.Boot(GameHost.MainMenuScene);
+            var (empty, full) = (Path.Combine(host.DataRoot, "empty"), Path.Combine(host.DataRoot, "full"));
+            Directory.CreateDirectory(full);
+            File.WriteAllBytes(Path.Combine(full, "slot.data"), new byte[] { 7 });
+            byte[] loaded = null;
+            new CompositeSaveStrategy(new FileDataStorage(empty, "data"), new FileDataStorage(full, "data"))
+                .LoadAsync("slot", default).ContinueWith(data => loaded = data).Forget();
+            Assert.True(Engine.RunUntil(() => loaded != null, 1f));
+            Assert.Equal(new byte[] { 7 }, loaded);
         }
     }
 }

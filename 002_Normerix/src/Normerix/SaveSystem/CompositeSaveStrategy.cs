@@ -34,9 +34,15 @@ namespace Normerix.SaveSystem
 
         public async UniTask<byte[]> LoadAsync(string key, CancellationToken token)
         {
-            // Order of the constructor arguments sets load priority: earlier stores win.
+            // Order of the constructor arguments sets load priority: earlier stores win. A store
+            // without the key is skipped, as the file store throws on a missing key.
             foreach (var saveStrategy in _strategies)
             {
+                if (!await saveStrategy.ExistsAsync(key, token))
+                {
+                    continue;
+                }
+
                 (bool isCanceled, byte[] data) = await saveStrategy.LoadAsync(key, token).SuppressCancellationThrow();
 
                 // A cancelled load ends the search with null instead of trying later stores or
@@ -57,7 +63,12 @@ namespace Normerix.SaveSystem
 
         public async UniTask DeleteAsync(string key, CancellationToken token)
         {
-            await _strategies.Select(x => x.DeleteAsync(key, token));
+            // Only the stores that hold the key delete it; the file store throws on a missing key.
+            await _strategies.Select(async UniTask (x) =>
+            {
+                if (await x.ExistsAsync(key, token))
+                    await x.DeleteAsync(key, token);
+            });
         }
     }
 }
