@@ -79,6 +79,21 @@ namespace Normerix.Tests
         }
 
         [Fact]
+        public void ARemovedConnectionCommandTakesItsPortsInEitherOrderAndUndoes()
+        {
+            Place(2, 0, 150);
+            _host.Run("drag Start(Clone)/Out LoadTable(Clone)/In");
+            var (outPort, inPort) = (TestHost.Find<Node>("Start(Clone)").GetOutPortByName("Out"), TestHost.Find<Node>("LoadTable(Clone)").GetInPortByName("In"));
+            foreach (var (first, second) in new[] { (inPort, outPort), (outPort, inPort) })
+            {
+                _graph.ExecuteCommand(new NodeGraph.History.RemoveConnectionCommand(_graph, first, second));
+                Assert.Empty(Links);
+                _host.Run("key ctrl+z");
+                Assert.Equal(new[] { "1-Out -> 2-In" }, Links);
+            }
+        }
+
+        [Fact]
         public void DraggingALineMovesItsEndToAnotherPortOrDetachesIt()
         {
             Place(2, 0, 150);

@@ -10,9 +10,9 @@ namespace NodeGraph.History
         public RemoveConnectionCommand(Graph graph, Port inPort, Port outPort, bool destroy = true)
         {
             _graph = graph;
-            // Callers may pass the ports in either order; if the first is an input they are
+            // Callers may pass the ports in either order; if the first is an output they are
             // swapped so the out/in order is always right.
-            if (inPort.PortType == PortType.Input)
+            if (inPort.PortType == PortType.Output)
             {
                 (inPort, outPort) = (outPort, inPort);
             }
