@@ -59,6 +59,8 @@ namespace Normerix.Tests
         public void CreateConnectAndRemoveAreUndoneAndRedone()
         {
             Place(2, 0, 150);
+            _host.Run("click LoadTable(Clone) right", "click Start(Clone) right");
+            Assert.False(TestHost.Find("BlockContextMenu").activeSelf);
             _host.Run("drag Start(Clone)/Out LoadTable(Clone)/In", "click LoadTable(Clone) right", "click RemoveButton");
             Assert.Equal(new[] { "Start" }, Nodes);
             Assert.Empty(Links);

@@ -80,6 +80,8 @@ namespace Normerix.UI.ContextMenu
 
 		private void ShowContextMenuInternal(IContextMenu contextMenu, Vector2 position)
 		{
+			// A menu still open is hidden first, so only the new one is shown and tracked.
+			HideContextMenuInternal();
 			_activeContextMenu = contextMenu;
 			// With the default offset of (8, 8), a cursor at (100, 200) shows the menu at (108,
 			// 208).

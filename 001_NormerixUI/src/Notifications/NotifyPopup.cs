@@ -23,6 +23,12 @@ namespace Normerix.UI.Notifications
 		#endregion
 
 		#region Functions
+		private void OnDestroy()
+		{
+			// A popup destroyed early, e.g. with its scene, stops its wait so Close never runs on it.
+			_cts?.Cancel();
+		}
+
 		public void Close()
 		{
 			canvasGroup.interactable = false;
