@@ -41,7 +41,7 @@ namespace Normerix.Tests
         }
 
         [Fact]
-        public void PlaygroundViewsFollowTheListInOrderAndAClearReturnsEveryViewToThePool()
+        public void PlaygroundViewsFollowTheListInOrderAndClearedOrReplacedViewsGoBackToThePool()
         {
             var host = TestHost.Boot(PlaygroundScene.Name);
             string[] Labels() => TestHost.Find("Items").GetComponentsInChildren<TMP_Text>().Select(t => t.text).ToArray();
@@ -53,6 +53,8 @@ namespace Normerix.Tests
             host.Run("call PlaygroundList Add", "call PlaygroundList Add", "call PlaygroundList Add");
             Assert.Equal(new[] { "Item 5", "Item 6", "Item 7" }, Labels());
             Assert.Equal(3, TestHost.Find("Items").transform.childCount);
+            TestHost.Find<PlaygroundList>("PlaygroundList").Get<ObservableCollections.ObservableList<string>>("_items")[0] = "Replaced";
+            Assert.Equal(new[] { "Replaced", "Item 6", "Item 7" }, Labels());
         }
     }
 }

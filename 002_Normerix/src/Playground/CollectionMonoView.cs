@@ -60,8 +60,9 @@ namespace Playground
 
                     break;
 
-                // An item is replaced with a new item, and its view is reused.
+                // An item is replaced with a new item: the old item's view goes back to the pool.
                 case NotifyCollectionChangedAction.Replace:
+                    Remove(e.OldItem.Item1);
                     // The replacing entry's view is placed at the replaced index.
                     SetPosition(e.NewItem.Item2, e.NewStartingIndex);
                     break;
@@ -119,6 +120,11 @@ namespace Playground
                         {
                             SetPosition(orderedViews[i], start + i);
                         }
+                    }
+                    else
+                    {
+                        // A single moved item: its view follows it to the new index.
+                        SetPosition(e.NewItem.Item2, e.NewStartingIndex);
                     }
 
                     break;
