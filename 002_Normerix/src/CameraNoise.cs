@@ -35,8 +35,8 @@ public class CameraNoise : MonoBehaviour
     {
         _noise = _camera.GetCinemachineComponent<CinemachineBasicMultiChannelPerlin>();
         
-        // The subscription is disposed with this GameObject; the shake intensity handler is never
-        // removed.
+        // The subscription is disposed with this GameObject; the shake intensity handler is removed
+        // in OnDestroy.
         _photoModule.EnabledProperty.Subscribe(value =>
         {
             // Leaving photo mode restores the stronger shake; entering it calms the camera.
@@ -117,5 +117,6 @@ public class CameraNoise : MonoBehaviour
     private void OnDestroy()
     {
         KillTweens();
+        _shakeIntensity.OnValueChanged -= HandleShakeValueChanged;
     }
 }

@@ -32,6 +32,7 @@ public class MainMenuCarRotation : MonoBehaviour
                 carTransform.DOBlendableLocalRotateBy(new Vector3(-2f * xAmount, 0, 0), xDuration).SetEase(xEase)
             )
             .SetLoops(-1)
+            .SetTarget(carTransform)
             .SetLink(carTransform.gameObject);
 
         DOTween.Sequence().Append(
@@ -41,6 +42,7 @@ public class MainMenuCarRotation : MonoBehaviour
                 carTransform.DOBlendableLocalRotateBy(new Vector3(0, -2f * yAmount, 0), yDuration).SetEase(yEase)
             )
             .SetLoops(-1)
+            .SetTarget(carTransform)
             .SetLink(carTransform.gameObject);
 
         DOTween.Sequence().Append(
@@ -50,14 +52,15 @@ public class MainMenuCarRotation : MonoBehaviour
                 carTransform.DOBlendableLocalRotateBy(new Vector3(0, 0, -2f * zAmount), zDuration).SetEase(zEase)
             )
             .SetLoops(-1)
+            .SetTarget(carTransform)
             .SetLink(carTransform.gameObject);
     }
 
     [Button]
     public void RestartAnimation()
     {
-        // Killing the running tweens before Start stops the new sequences stacking on top of the
-        // old ones.
+        // The sequences target the car, so killing its tweens before Start stops the new sequences
+        // stacking on top of the old ones.
         carTransform.DOKill();
         Start();
     }

@@ -39,6 +39,13 @@ namespace DG.Tweening
             return t;
         }
 
+        /// <summary>The target that DOKill and DOTween.Kill look for.</summary>
+        public static T SetTarget<T>(this T t, object target) where T : Tween
+        {
+            if (t != null) t.Target = target;
+            return t;
+        }
+
         /// <summary>Kills the tween when <paramref name="gameObject"/> is destroyed.</summary>
         public static T SetLink<T>(this T t, GameObject gameObject) where T : Tween
         {

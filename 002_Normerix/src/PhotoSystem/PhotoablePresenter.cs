@@ -284,9 +284,10 @@ namespace PhotoSystem
         {
             var probablyCanTakeAlbumPhoto = !_model.AlbumIsFull;
             // _photoable is the object picked on the last update. If it was unregistered since
-            // then, this indexer throws KeyNotFoundException.
+            // then, no item photo is taken of it.
             var probablyCanTakeItemPhoto = _photoable is { CanBePhotographed: true }
-                                           && CalculateAccuracy(_photoableRegistry[_photoable])
+                                           && _photoableRegistry.TryGetValue(_photoable, out var targetInfo)
+                                           && CalculateAccuracy(targetInfo)
                                            > _config.goodPhotoAccuracy;
 
             // Standard needs album space for any shot and adds an item photo when one qualifies.

@@ -28,6 +28,11 @@ namespace Normerix.Analyser.Input
         {
             _inputActions.Disable();
         }
+
+        private void OnDestroy()
+        {
+            _inputActions.Dispose();
+        }
         
         private void BindDefaultActions()
         {

@@ -38,7 +38,7 @@ namespace Normerix.Analyser.UI
             // The tooltip is destroyed once hidden, so every Show needs a new instance.
             DOTween.Sequence()
                 .Append(canvasGroup.DOFade(0, fadeOutDuration).From(1))
-                .Insert(0, canvasGroup.transform.DOScale(Vector3.one * 0.25f, fadeInDuration))
+                .Insert(0, canvasGroup.transform.DOScale(Vector3.one * 0.25f, fadeOutDuration))
                 .AppendCallback(() =>
                 {
                     gameObject.SetActive(false);
