@@ -101,6 +101,19 @@ namespace Normerix.Tests
         }
 
         [Fact]
+        public void AQuestAlreadyPassedWhenItIsSetUpMovesOnOnce()
+        {
+            var host = TestHost.Boot(GameHost.LevelScene);
+            Context.Set(LevelScene.Id("global", "presses_in_zone"), 3);
+            host.Run("hold d", "wait 1.1", "release d", "wait 1", "click FactButton", "wait 0.1");
+            Assert.Equal(2, TestHost.Find<QuestView>("Quests").CurrentQuestIndex);
+            Assert.DoesNotContain("QuestLine", host.Tree("Quests"));
+
+            Context.Set(LevelScene.Id("global", "presses_in_zone"), 5);
+            Assert.Equal(2, TestHost.Find<QuestView>("Quests").CurrentQuestIndex);
+        }
+
+        [Fact]
         public void HistoryHoldsTheSaidLinesSlidesInOnHAndScrolls()
         {
             var host = TestHost.Boot(GameHost.LevelScene);

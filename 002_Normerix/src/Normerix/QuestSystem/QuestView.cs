@@ -86,6 +86,7 @@ namespace Normerix.QuestSystem
                 return;
             
             DisposableBuilder builder = Disposable.CreateBuilder();
+            bool settingUp = true, advanceAsked = false;
             _questLines = new QuestLine[_currentQuest.criteria.Length];
             for (int i = 0; i < _currentQuest.criteria.Length; i++)
             {
@@ -107,7 +108,10 @@ namespace Normerix.QuestSystem
                             if (_contextProvider.Check(blackboardCriterion))
                             {
                                 if(++amount >= entry.criteria.Length)
-                                    TrySetupNextQuest();
+                                {
+                                    if (settingUp) advanceAsked = true;
+                                    else TrySetupNextQuest();
+                                }
                             }
                         }
 
@@ -133,6 +137,8 @@ namespace Normerix.QuestSystem
             }
 
             _disposable = builder.Build();
+            settingUp = false;
+            if (advanceAsked) TrySetupNextQuest();
         }
     }
 }
