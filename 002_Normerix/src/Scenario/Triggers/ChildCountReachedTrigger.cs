@@ -50,7 +50,7 @@ namespace Scenario.Triggers
             {
                 if (!_cycled || cycleStateCheck)
                 {
-                    observable.Prepend(targetObject.transform.childCount);
+                    observable = observable.Prepend(targetObject.transform.childCount);
                 }
             }
 

@@ -42,7 +42,7 @@ namespace Scenario.Triggers
             // The current state is added first only if initial checks are on, and after the first
             // value only when cycleStateCheck is also set.
             if (initialStateCheck && (!_cycled || cycleStateCheck))
-                observeObjectState.Prepend(targetObject.activeInHierarchy);
+                observeObjectState = observeObjectState.Prepend(targetObject.activeInHierarchy);
 
             return observeObjectState;
         }

@@ -33,7 +33,7 @@ namespace Scenario.Triggers.Analyser
             // cycleStateCheck is set.
             if (initialStateCheck && (!_cycled || cycleStateCheck))
             {
-                observable.Prepend(_lessonsManager.CurrentLessonIdx);
+                observable = observable.Prepend(_lessonsManager.CurrentLessonIdx);
             }
 
             Subscription = observable.Subscribe(lessonIdx =>
