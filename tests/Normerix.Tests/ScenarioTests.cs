@@ -127,6 +127,13 @@ namespace Normerix.Tests
         }
 
         [Fact]
+        public void ATriggerReferenceHoldingNoTriggerClonesToOneMetAtOnce()
+        {
+            var clone = new TriggerReference().Set("m_Trigger", (IScenarioTrigger)null).Clone();
+            Assert.True(clone.Wait(default).GetAwaiter().IsCompleted);
+        }
+
+        [Fact]
         public void CancelledQueueDropsTheScriptsStillWaiting()
         {
             var player = Scene.Resolve<ScenarioPlayer>();

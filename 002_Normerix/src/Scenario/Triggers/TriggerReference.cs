@@ -50,7 +50,7 @@ namespace Scenario.Triggers
 
         public IScenarioTrigger Clone() => new TriggerReference()
         {
-            m_Trigger = m_Trigger.Clone()
+            m_Trigger = m_Trigger?.Clone()
         };
 
         public bool IsEmpty => m_Trigger is EmptyTrigger;
