@@ -116,9 +116,9 @@ namespace Normerix.Host.Scenes
         }
 
         /// <summary>
-        /// A raw text as an asset stores it, with its (unused) localized string beside it.
+        /// A raw text, as the conversion from a string makes it.
         /// </summary>
-        public static RawOrLocalizedString Raw(string text) => ((RawOrLocalizedString)text).Set("localizedString", new UnityEngine.Localization.LocalizedString());
+        public static RawOrLocalizedString Raw(string text) => text;
 
         private static void Id(GameObject go, string id) => go.AddComponent<ObjectId>().Set("id", id);
 

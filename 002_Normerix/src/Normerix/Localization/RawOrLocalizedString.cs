@@ -42,7 +42,7 @@ namespace Normerix.Localization
             {
                 useLocalizedString = useLocalizedString,
                 rawString = rawString != null ? string.Copy(rawString) : null,
-                localizedString = new LocalizedString(localizedString.TableReference, localizedString.TableEntryReference)
+                localizedString = localizedString != null ? new LocalizedString(localizedString.TableReference, localizedString.TableEntryReference) : null
             };
         }
     }
