@@ -79,6 +79,26 @@ namespace Normerix.Tests
         }
 
         [Fact]
+        public void WaitsOnAVariableNotYetReadHoldTheDialogue()
+        {
+            var host = TestHost.Boot(GameHost.LevelScene);
+            var runner = UnityEngine.Object.FindAnyObjectByType<DialogueRunner>();
+            runner.yarnProject.sources.Add(
+                "title: Fresh\n---\n<<wait_until $_console_used 1>>\n<<log \"used\">>\n<<wait_while $_button_presses 2>>\n<<log \"pressed twice\">>\n===\n");
+
+            runner.StartDialogue("Fresh");
+            host.Run("wait 0.5");
+            Assert.DoesNotContain("YarnCompability: used", host.Logs);
+            Context.Set(LevelScene.Id("global", "console_used"), 1);
+            host.Run("wait 0.5");
+            Assert.Contains("YarnCompability: used", host.Logs);
+            Assert.DoesNotContain("YarnCompability: pressed twice", host.Logs);
+            Context.Set(LevelScene.Id("global", "button_presses"), 2);
+            host.Run("wait 0.5");
+            Assert.Contains("YarnCompability: pressed twice", host.Logs);
+        }
+
+        [Fact]
         public void AQuestCountsItsFactsAndMovesOnWhenAllPass()
         {
             var host = TestHost.Boot(GameHost.LevelScene);

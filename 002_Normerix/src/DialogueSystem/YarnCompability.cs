@@ -164,9 +164,8 @@ namespace DialogueSystem
         }
         private System.Collections.IEnumerator WaitUntilCommand(string variableName, int value = 1)
         {
-            // Contains sees only names already cached by TryGetId. A variable that was never read
-            // or written counts as missing here.
-            if (Contains(variableName))
+            // TryGetId resolves any valid name, so a variable not yet read or written waits too.
+            if (TryGetId(variableName, out _))
             {
                 // Waits until the value is at least the given value. Missing ids keep it waiting.
                 yield return new WaitUntil(() => TryGetValueInternal(variableName, out int v) && v >= value);
@@ -177,7 +176,7 @@ namespace DialogueSystem
         }
         private System.Collections.IEnumerator WaitWhileCommand(string variableName, int value)
         {
-            if (Contains(variableName))
+            if (TryGetId(variableName, out _))
             {
                 // Despite its name, this waits until the value equals the given value.
                 yield return new WaitUntil(() => TryGetValueInternal(variableName, out int v) && v == value);
