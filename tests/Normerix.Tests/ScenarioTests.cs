@@ -145,5 +145,16 @@ namespace Normerix.Tests
             _host.Run("wait 2");
             Assert.Equal(new[] { "third" }, Steps);
         }
+
+        [Fact]
+        public void AScriptThatFailsLeavesTheQueuePlayingLaterScripts()
+        {
+            var player = Scene.Resolve<ScenarioPlayer>();
+            player.Play(LevelScene.Script(Log("first"), new PlayScriptAction(), Log("unreached")));
+            _host.Run("wait 0.5");
+            player.Play(LevelScene.Script(Log("second")));
+            _host.Run("wait 0.5");
+            Assert.Equal(new[] { "first", "second" }, Steps);
+        }
     }
 }

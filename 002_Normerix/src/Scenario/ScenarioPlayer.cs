@@ -52,14 +52,24 @@ namespace Scenario
         private async UniTaskVoid PlayQueueAsync()
         {
             _isPlayingQueue = true;
-            while (_queue.Count > 0)
+            // The token is read once: CancelQueue stops this loop, and the scripts played after it
+            // go to a new loop with the new source.
+            CancellationToken token = _queueCts.Token;
+            try
             {
-                // The token is read for each script, so a script started after CancelQueue gets
-                // the new source.
-                await _queue.Dequeue().Play(_queueCts.Token);
+                while (_queue.Count > 0 && !token.IsCancellationRequested)
+                {
+                    await _queue.Dequeue().Play(token);
+                }
             }
-
-            _isPlayingQueue = false;
+            finally
+            {
+                // A cancelled loop leaves the flag to CancelQueue and to the loop started after it.
+                if (!token.IsCancellationRequested)
+                {
+                    _isPlayingQueue = false;
+                }
+            }
         }
 
         private async UniTaskVoid PlayGlobalAsync(ScenarioScript script, CancellationToken token)
