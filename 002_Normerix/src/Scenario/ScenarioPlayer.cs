@@ -76,7 +76,11 @@ namespace Scenario
         {
             _isPlayingGlobal = true;
             await script.Play(token);
-            _isPlayingGlobal = false;
+            // A replaced or cancelled run leaves the flag to the run or call that replaced it.
+            if (!token.IsCancellationRequested)
+            {
+                _isPlayingGlobal = false;
+            }
         }
 
         public void CancelQueue()
