@@ -55,11 +55,15 @@ namespace TriggerSystem
             int titleHash = AlexTools.Hash.Hash.DefaultFunc(itemPhoto.data.Title);
             _context.Set(_config.lastItemTitle, titleHash);
 
-            // When no destination dataset is found, the entry keeps the previous photo's value.
+            // When no destination dataset is found, the entry is reset to 0, as an unset fact reads.
             if (_runtimeDatasetsRepository.TryGetPhotoableDestination(itemPhoto.data, out IDataset dataset))
             {
                 int datasetIdHash = AlexTools.Hash.Hash.DefaultFunc(dataset.Id);
                 _context.Set(_config.lastItemDataset, datasetIdHash);
+            }
+            else
+            {
+                _context.Set(_config.lastItemDataset, 0);
             }
 
             // Fired after every fact is written, so listeners see this photo's values.
