@@ -17,7 +17,7 @@ namespace Scenario.Triggers
             // Checked every frame, so IsTriggered is true only on the frame the key went down and
             // false again on the next.
             Subscription = Observable.EveryUpdate()
-                .Subscribe(_ => IsTriggered.Value = Keyboard.current[m_Key]?.wasPressedThisFrame ?? false);
+                .Subscribe(_ => IsTriggered.Value = Keyboard.current?[m_Key]?.wasPressedThisFrame ?? false);
         }
 
         public override IScenarioTrigger Clone() => new KeyPressedTrigger { m_Key = m_Key };

@@ -37,6 +37,7 @@ namespace Scenario.Triggers.Analyser
 
             // Subscribes after the initial check so later pipeline switches update the state.
             _analyserEditor.PipelineChanged += OnPipelineChanged;
+            _cycled = true;
         }
 
         public void StopObserve()

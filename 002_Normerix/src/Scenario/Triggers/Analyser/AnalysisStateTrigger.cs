@@ -27,7 +27,8 @@ namespace Scenario.Triggers.Analyser
                 IsTriggered.Value = _analyserHub.CurrentAnalysisState.Value == _targetAnalysisState;
             }
             
-            Subscription = _analyserHub.CurrentAnalysisState.Subscribe(OnAnalysisStateChanged);
+            // Skips the current value the property sends on subscribe, so only changes arrive here.
+            Subscription = _analyserHub.CurrentAnalysisState.Skip(1).Subscribe(OnAnalysisStateChanged);
             
             // Marks the first start as done, so later starts run the initial check only if
             // cycleStateCheck is set.

@@ -31,6 +31,7 @@ namespace Scenario.Triggers.Analyser
 
         public void StartObserve()
         {
+            IsTriggered.Value = false;
             // CombineLatest emits only after both IDs have resolved to objects holding an
             // AnalyserBlock; objects without one are filtered out.
             _subscription = Observable.CombineLatest(
