@@ -79,6 +79,26 @@ namespace Normerix.Tests
         }
 
         [Fact]
+        public void WaitsOnAVariableNotYetReadHoldTheDialogue()
+        {
+            var host = TestHost.Boot(GameHost.LevelScene);
+            var runner = UnityEngine.Object.FindAnyObjectByType<DialogueRunner>();
+            runner.yarnProject.sources.Add(
+                "title: Fresh\n---\n<<wait_until $_console_used 1>>\n<<log \"used\">>\n<<wait_while $_button_presses 2>>\n<<log \"pressed twice\">>\n===\n");
+
+            runner.StartDialogue("Fresh");
+            host.Run("wait 0.5");
+            Assert.DoesNotContain("YarnCompability: used", host.Logs);
+            Context.Set(LevelScene.Id("global", "console_used"), 1);
+            host.Run("wait 0.5");
+            Assert.Contains("YarnCompability: used", host.Logs);
+            Assert.DoesNotContain("YarnCompability: pressed twice", host.Logs);
+            Context.Set(LevelScene.Id("global", "button_presses"), 2);
+            host.Run("wait 0.5");
+            Assert.Contains("YarnCompability: pressed twice", host.Logs);
+        }
+
+        [Fact]
         public void AQuestCountsItsFactsAndMovesOnWhenAllPass()
         {
             var host = TestHost.Boot(GameHost.LevelScene);
@@ -98,6 +118,19 @@ namespace Normerix.Tests
             host.Run("click FactButton", "click FactButton", "wait 0.1");
             Assert.Equal(2, TestHost.Find<QuestView>("Quests").CurrentQuestIndex);
             Assert.DoesNotContain("QuestLine", host.Tree("Quests"));
+        }
+
+        [Fact]
+        public void AQuestAlreadyPassedWhenItIsSetUpMovesOnOnce()
+        {
+            var host = TestHost.Boot(GameHost.LevelScene);
+            Context.Set(LevelScene.Id("global", "presses_in_zone"), 3);
+            host.Run("hold d", "wait 1.1", "release d", "wait 1", "click FactButton", "wait 0.1");
+            Assert.Equal(2, TestHost.Find<QuestView>("Quests").CurrentQuestIndex);
+            Assert.DoesNotContain("QuestLine", host.Tree("Quests"));
+
+            Context.Set(LevelScene.Id("global", "presses_in_zone"), 5);
+            Assert.Equal(2, TestHost.Find<QuestView>("Quests").CurrentQuestIndex);
         }
 
         [Fact]

@@ -127,6 +127,13 @@ namespace Normerix.Tests
         }
 
         [Fact]
+        public void ATriggerReferenceHoldingNoTriggerClonesToOneMetAtOnce()
+        {
+            var clone = new TriggerReference().Set("m_Trigger", (IScenarioTrigger)null).Clone();
+            Assert.True(clone.Wait(default).GetAwaiter().IsCompleted);
+        }
+
+        [Fact]
         public void CancelledQueueDropsTheScriptsStillWaiting()
         {
             var player = Scene.Resolve<ScenarioPlayer>();
@@ -137,6 +144,17 @@ namespace Normerix.Tests
             player.Play(LevelScene.Script(Log("third")));
             _host.Run("wait 2");
             Assert.Equal(new[] { "third" }, Steps);
+        }
+
+        [Fact]
+        public void AScriptThatFailsLeavesTheQueuePlayingLaterScripts()
+        {
+            var player = Scene.Resolve<ScenarioPlayer>();
+            player.Play(LevelScene.Script(Log("first"), new PlayScriptAction(), Log("unreached")));
+            _host.Run("wait 0.5");
+            player.Play(LevelScene.Script(Log("second")));
+            _host.Run("wait 0.5");
+            Assert.Equal(new[] { "first", "second" }, Steps);
         }
     }
 }
