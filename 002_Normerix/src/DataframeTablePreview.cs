@@ -54,11 +54,14 @@ public class DataframeTablePreview : DataFramePreviewBase
     public override void SetDataFrame(DataFrame dataFrame)
     {
         // Children are removed from the last index down so removal never shifts the indices still
-        // to visit; DestroyImmediate is used outside play mode because Destroy is deferred there.
+        // to visit; each is detached first, as Destroy is deferred in play mode and would leave it
+        // counted among the new columns. DestroyImmediate is used outside play mode.
         for (int i = container.childCount - 1; i >= 0; i--)
         {
-            if (Application.isPlaying) Destroy(container.GetChild(i).gameObject);
-            else DestroyImmediate(container.GetChild(i).gameObject);
+            var child = container.GetChild(i);
+            child.SetParent(null);
+            if (Application.isPlaying) Destroy(child.gameObject);
+            else DestroyImmediate(child.gameObject);
         }
 
         container.GetComponent<HorizontalLayoutGroup>().spacing = columnSpacing;

@@ -215,8 +215,9 @@ namespace Normerix.Tests
             Assert.Equal((1024, 1024), (drawer.ChartTexture.width, drawer.ChartTexture.height));
 
             Assert.Contains("BoxPlot [picture 1024x1024]", _host.Tree("PipelineTools"));
-            _host.Run("call TablePreview Tester");
+            _host.Run("call TablePreview Tester", "call TablePreview Tester");
             Assert.Contains("Cell_Smartphone \"Smartphone\"", _host.Tree("TablePreview"));
+            Assert.Equal(8, _host.Tree("TablePreview").Split('\n').Count(l => l.TrimStart().StartsWith("VLine_")));
         }
 
         [Fact]
