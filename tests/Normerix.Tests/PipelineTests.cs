@@ -199,6 +199,10 @@ namespace Normerix.Tests
             Assert.Equal("Error", Status("Start(Clone)"));
             Assert.Contains("Message \"Object detection: the Model port is not connected\"", _host.Tree("NotifyPopups"));
             Assert.Empty(Results);
+
+            TestHost.Find<LoadImageDataset>("LoadImages(Clone)").LoadFromData(new LoadImageDataset.LoadImageBlockData { SelectedDataset = 1 });
+            Run(_host);
+            Assert.Equal(new[] { "Error", "Idle", "Error" }, new[] { Status("LoadImages(Clone)"), Status("Detection(Clone)"), Status("Start(Clone)") });
         }
 
         [Fact]

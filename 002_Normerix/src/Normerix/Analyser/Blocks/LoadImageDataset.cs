@@ -40,8 +40,14 @@ namespace Normerix.Analyser.Blocks
             SetExecutionStatus(ExecutionStatus.Calculating);
             
             List<Data.PhotoDataset> photoDatasets = _runtimeDatasetsRepository.GetAllPhotoDatasets();
-            // The saved index is used directly; it must be within the current dataset list or
-            // indexing throws.
+            // The saved index is used directly; outside the current dataset list the block fails
+            // with an error instead.
+            if (SelectedDataset.Value < 0 || SelectedDataset.Value >= photoDatasets.Count)
+            {
+                Logger.NotifyError("Блок " + Info.Title + ": выбранный датасет не найден.");
+                SetExecutionStatus(ExecutionStatus.Error);
+                return;
+            }
             PhotosDataset = photoDatasets[SelectedDataset.Value];
             
             await UniTask.CompletedTask;
