@@ -82,15 +82,15 @@ namespace Normerix.Analyser.Charts
             // Metadata is sorted by the plotted column so that its order follows the sorted values
             // the outlier and whisker indices refer to.
             var meta = table.DataFrame.SortBy(xColumn)["meta"].Select(meta => (TableEntryMetadata)meta).ToList();
-            // Zip stops at the shorter sequence, so each outlier is paired with the metadata at
-            // the same position in the sorted order.
+            var (lowerWhisker, lowerIndex, upperWhisker, upperIndex) = ChartDrawer.GetWhiskerPoints(_parameters);
+            // Outliers are the sorted values outside the whisker indices, in ascending order, so
+            // each is paired with the metadata at its own position in the sorted order.
             var dataPoints = ChartDrawer.GetOutlierPositions(_parameters)
-                .Zip(meta, (pos, metadata) => new ChartResultPoint(pos, metadata))
+                .Zip(meta.Where((_, index) => index < lowerIndex || index > upperIndex), (pos, metadata) => new ChartResultPoint(pos, metadata))
                 .ToList();
 
             // The whisker indices point into the sorted metadata list and must stay below its
             // length.
-            var (lowerWhisker, lowerIndex, upperWhisker, upperIndex) = ChartDrawer.GetWhiskerPoints(_parameters);
             dataPoints.Add(new ChartResultPoint(lowerWhisker, meta[lowerIndex]));
             dataPoints.Add(new ChartResultPoint(upperWhisker, meta[upperIndex]));
             
