@@ -225,6 +225,21 @@ namespace Normerix.Tests
         }
 
         [Fact]
+        public void AChartReadsADecimalCommaCellAsItsNumberUnderACommaCulture()
+        {
+            var culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("ru-RU");
+            try
+            {
+                Assert.Equal(1.5f, ChartsHelper.TryParseFromObjectToFloat("1,5", "Temperature", "readings"));
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
         public void BlocksKeepTheirParametersThroughDuplicateAndThePipelineFile()
         {
             OpenEditor(_host);

@@ -32,7 +32,7 @@ namespace Normerix.Analyser.Charts
                     // Invariant culture is tried first, so "1.5" always reads as 1.5. The current
                     // culture is tried second, so strings like "1,5" can still parse under a
                     // comma-decimal locale.
-                    if (float.TryParse(str, styles, CultureInfo.InvariantCulture, out float result)) return result;
+                    if (float.TryParse(str, styles & ~NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out float result)) return result;
                     if (float.TryParse(str, styles, CultureInfo.CurrentCulture, out result)) return result;
                     
                     Debug.LogError($"LinearChartStrategy: Can't parse string X/Y value '{str}' in column {columnName} of {tableName} dataset");
