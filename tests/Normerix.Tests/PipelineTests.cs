@@ -203,6 +203,9 @@ namespace Normerix.Tests
             TestHost.Find<LoadImageDataset>("LoadImages(Clone)").LoadFromData(new LoadImageDataset.LoadImageBlockData { SelectedDataset = 1 });
             Run(_host);
             Assert.Equal(new[] { "Error", "Idle", "Error" }, new[] { Status("LoadImages(Clone)"), Status("Detection(Clone)"), Status("Start(Clone)") });
+
+            TestHost.Find<StartBlock>("Start(Clone)").StopWorkflow();
+            Assert.Contains("Рабочий процесс остановлен.", _host.Tree("NotifyPopups"));
         }
 
         [Fact]

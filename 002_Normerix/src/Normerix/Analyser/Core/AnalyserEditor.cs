@@ -522,14 +522,16 @@ namespace Normerix.Analyser.Core
 
             /// <summary>
             /// Cancels the running execution. RunExecution then reaches Complete or Error, which
-            /// dispose the token source again.
+            /// dispose the token source again. Once the run has ended (Complete clears the blocks)
+            /// the source is already disposed and is not cancelled.
             /// </summary>
             public void Stop()
             {
                 _startBlock.StopCalculation();
                 _startBlock.SetExecutionStatus(ExecutionStatus.Idle);
 
-                _workflowTokenSource?.Cancel();
+                if (_allBlocks != null)
+                    _workflowTokenSource?.Cancel();
                 _workflowTokenSource?.Dispose();
 
                 _logger.NotifyInfo("Рабочий процесс остановлен.");
