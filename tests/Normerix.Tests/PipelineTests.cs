@@ -289,6 +289,11 @@ namespace Normerix.Tests
             Link(_host, "Start(Clone)/Out Example(Clone)/In", "Start(Clone)/Out EmissionControl(Clone)/In");
             Run(_host);
             Assert.Equal(new[] { "Completed", "Completed" }, new[] { Status("Example(Clone)"), Status("EmissionControl(Clone)") });
+
+            var example = TestHost.Find<ExampleBlock>("Example(Clone)");
+            _host.Run("click Example(Clone)/OptionsButton", "wait 0.5", "type FloatField(Clone) 2.5", "type FloatField(Clone) -");
+            Assert.Equal(2.5f, ((ExampleBlock.ExampleMemento)example.GetSaveData()).FloatParameter);
+            Assert.DoesNotContain(_host.Logs, l => l.Contains("FormatException"));
         }
     }
 }

@@ -107,9 +107,18 @@ namespace Normerix.Analyser.UI
 			{
 				inputField.onValueChanged.AddListener(delegate(string value)
 				{
-					// Converts on every keystroke, so a partial entry like "-" reaches
-					// ConvertValue and can throw for numeric editors.
-					callback.Invoke(ConvertValue(value));
+					// Converts on every keystroke; a partial entry like "-" that a numeric editor
+					// cannot convert is skipped.
+					TValue converted;
+					try
+					{
+						converted = ConvertValue(value);
+					}
+					catch (Exception e) when (e is FormatException || e is OverflowException)
+					{
+						return;
+					}
+					callback.Invoke(converted);
 				});
 			}
 
@@ -125,8 +134,18 @@ namespace Normerix.Analyser.UI
 			{
 				inputField.onEndEdit.AddListener(delegate(string value)
 				{
-					// Fires once when editing ends, using the same conversion as OnValueChanged.
-					callback.Invoke(ConvertValue(value));
+					// Fires once when editing ends, using the same conversion as OnValueChanged,
+					// so text that cannot be converted is skipped too.
+					TValue converted;
+					try
+					{
+						converted = ConvertValue(value);
+					}
+					catch (Exception e) when (e is FormatException || e is OverflowException)
+					{
+						return;
+					}
+					callback.Invoke(converted);
 				});
 			}
 
