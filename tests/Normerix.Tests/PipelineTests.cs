@@ -168,9 +168,12 @@ namespace Normerix.Tests
             var chart = TestHost.Find<DrawChartBlock>("DrawChart(Clone)");
             chart.SetFieldValue(b => b.XColumn, (b, v) => b.XColumn = v)(1);
             Assert.Equal(1, chart.XColumn);
+            var photos = Scene.Resolve<RuntimeDatasetsRepository>().GetAllPhotoDatasets().Single().Photos;
+            photos.Add(new TakenPhoto { photoable = TestHost.Find<Photoable>("Specimen").Data, localizedItemNameKey = "Specimen", texture = photos[0].texture });
             Run(_host);
 
             Assert.Equal(new[] { "generator_classes" }, Results);
+            Assert.Equal(1, TestHost.Find<ImageClassificationBlock>("Classification(Clone)").Get<TableDataset>("ResultData").DataFrame.RowCount());
             _host.Run("click ShowButton");
             Assert.Contains("machine  a Generator of the station", _host.Tree("Rows"));
 

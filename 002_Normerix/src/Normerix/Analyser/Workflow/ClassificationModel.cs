@@ -36,8 +36,8 @@ namespace Normerix.Analyser.Workflow
             columnNames.Add("texture");
             columnNames.Add("photoable");
 
-            // Sized for every photo; photos without a matching row leave their slots at the end as
-            // null.
+            // Sized for every photo; photos without a matching row leave their slots at the end
+            // unfilled, and only the filled part becomes the table.
             object[] values = new object[columnNames.Count * photos.Count];
 
             int valuesIndex = 0;
@@ -69,7 +69,7 @@ namespace Normerix.Analyser.Workflow
                 }
             }
 
-            DataFrame outputDataset = new DataFrame(values, columnNames);
+            DataFrame outputDataset = new DataFrame(values[..valuesIndex], columnNames);
 
             return UniTask.FromResult(outputDataset);
         }
