@@ -86,6 +86,7 @@ namespace Normerix.Tests
                 "Sorting(Clone)/Vis Viewport 300 0", "DrawChart(Clone)/Vis Viewport 700 0", "Detection(Clone)/Vis Viewport 300 -300");
             var photos = Scene.Resolve<RuntimeDatasetsRepository>().GetAllPhotoDatasets().Single().Photos;
             photos.Add(new TakenPhoto { photoable = TestHost.Find<Photoable>("Specimen").Data, localizedItemNameKey = "Specimen", texture = photos[0].texture, rect = new Rect(100f, 100f, 300f, 200f), accuracy = 0.5f });
+            photos.Add(new TakenPhoto { photoable = TestHost.Find<Photoable>("Generator").Data, localizedItemNameKey = "Generator", texture = null, accuracy = 0.9f });
             Run(_host);
 
             Assert.Equal(new[] { "Power unit 0.65", "Power unit 0.40" }, TestHost.Find<ObjectDetectionBlock>("Detection(Clone)").PhotosDataset.Photos

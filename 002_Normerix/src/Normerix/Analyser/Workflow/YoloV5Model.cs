@@ -71,6 +71,7 @@ namespace Normerix.Analyser.Workflow
             if (readback.hasError)
             {
                 Debug.LogError("AsyncGPUReadback failed.");
+                Destroy(newTexture);
                 return null;
             }
 
@@ -101,7 +102,7 @@ namespace Normerix.Analyser.Workflow
                 }
             }
 
-            SKFont labelFont = new SKFont(_detectedTypeface, scaledFontSize);
+            using SKFont labelFont = new SKFont(_detectedTypeface, scaledFontSize);
             // The output dataset keeps the input config, and the input photos are cloned, not
             // modified.
             PhotoDataset processedPhotos = new PhotoDataset(dataset.Config);
@@ -129,8 +130,12 @@ namespace Normerix.Analyser.Workflow
                 var detectedColor = new SKColor((byte)(detectedObjectColor.r * 255),
                     (byte)(detectedObjectColor.g * 255),
                     (byte)(detectedObjectColor.b * 255), (byte)(detectedObjectColor.a * 255));
-                // A failed copy returns null, so newTexture.width would then throw here.
+                // A failed copy returns null, and that photo is left out of the output.
                 Texture2D newTexture = await CopyTexture(entry.texture, false);
+                if (newTexture == null)
+                {
+                    continue;
+                }
                 int width = newTexture.width;
                 int height = newTexture.height;
 
@@ -187,7 +192,7 @@ namespace Normerix.Analyser.Workflow
                     paint.StrokeWidth = scaledStrokeWidth;
                     canvas.DrawRect(new SKRect(xMin, yMin, xMax, yMax), paint);
 
-                    var textPaint = new SKPaint
+                    using var textPaint = new SKPaint
                     {
                         Color = SKColors.White,
                         Style = SKPaintStyle.Fill
