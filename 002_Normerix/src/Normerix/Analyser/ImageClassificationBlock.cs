@@ -56,6 +56,7 @@ namespace Normerix.Analyser
             
             
             var processResult = await classificationModel.ProcessPhotoDataset(inputDataset);
+            cancellationToken.ThrowIfCancellationRequested();
             // Results keep the source dataset id and config so saved tables can be traced back to
             // their input.
             ResultData = new TableDataset(processResult, inputDataset.Id, inputDataset.Config);
@@ -71,7 +72,7 @@ namespace Normerix.Analyser
                         new ProcessedDatasetModel(inputDataset.Config)
                     });
             }
-            // Cancellation is not checked, so a cancelled run still reaches Completed.
+            // A cancelled run has already thrown above, so only a finished one reaches Completed.
             SetExecutionStatus(ExecutionStatus.Completed);
         }
     }
