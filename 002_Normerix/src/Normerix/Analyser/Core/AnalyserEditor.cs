@@ -573,6 +573,11 @@ namespace Normerix.Analyser.Core
                     {
                         await block.ExecuteAsync(cancellationToken);
                     }
+                    catch (OperationCanceledException) when (cancellationToken.IsCancellationRequested)
+                    {
+                        // A stopped run is not a failure: Stop has already reset the start block.
+                        return;
+                    }
                     catch (Exception e)
                     {
                         // Marks the run as failed before rethrowing with the block title. The
