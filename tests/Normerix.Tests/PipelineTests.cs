@@ -156,6 +156,10 @@ namespace Normerix.Tests
             sorting.LoadFromData(new SortingBlock.SortingBlockData { SelectedColumn = 2, SortingTypeIndex = 0 });
             Run(_host);
             Assert.Equal(new object[] { 101.2f, 101.1f, 101f, 100.9f, 100.7f }, sorting.Table.DataFrame["Pressure"]);
+
+            _host.Run("click Sorting(Clone) right", "click RemoveButton");
+            Run(_host);
+            Assert.Equal(new[] { "Error", "Error" }, new[] { Status("Merge(Clone)"), Status("Start(Clone)") });
         }
 
         [Fact]

@@ -65,9 +65,10 @@ namespace Normerix.Analyser.Blocks
         {
             SetExecutionStatus(ExecutionStatus.Calculating);
 
-            // Returns leave the status at Calculating because no error status is set here.
+            // Each failed check sets the Error status before returning, so the run stops here.
             if (!Validate())
             {
+                SetExecutionStatus(ExecutionStatus.Error);
                 return;
             }
             
@@ -75,6 +76,7 @@ namespace Normerix.Analyser.Blocks
             if (leftDatasetNode == null)
             {
                 Debug.LogError("Left dataset node is not of type IProvidesTable");
+                SetExecutionStatus(ExecutionStatus.Error);
                 return;
             }
             
@@ -82,6 +84,7 @@ namespace Normerix.Analyser.Blocks
             if (rightDatasetNode == null)
             {
                 Debug.LogError("Right dataset node is not of type IProvidesTable");
+                SetExecutionStatus(ExecutionStatus.Error);
                 return;
             }
             
