@@ -169,9 +169,12 @@ namespace Normerix.Analyser.Blocks
                     continue;
                 }
 
-                // A block reached along two paths is added once per incoming connection, so the
-                // list can hold duplicates.
-                blocks.Add(incomingBlock);
+                // A block already visited (reached along another path, or this block in a cycle)
+                // is not added again.
+                if (!visited.Contains(incomingBlock))
+                {
+                    blocks.Add(incomingBlock);
+                }
             
                 // Recursive
                 incomingBlock.GetIncomingBlocksRecursive(blocks, visited);
