@@ -24,8 +24,8 @@ namespace Normerix.Analyser.UI
         private void UpdateButtons()
         {
             previousButton.interactable = _currentIndex > 0;
-            // If SetInfo returned early on a null dataset, this line throws when Start runs.
-            nextButton.interactable = _currentIndex < _photoDataset.Photos.Count - 1;
+            // A null dataset counts as no photos, so the button stays off.
+            nextButton.interactable = _currentIndex < (_photoDataset?.Photos.Count ?? 0) - 1;
         }
 
         /// <summary>
@@ -77,7 +77,7 @@ namespace Normerix.Analyser.UI
         
         public void Next()
         {
-            // Needs a non-null dataset, like UpdateButtons.
+            // Needs a non-null dataset; without one UpdateButtons keeps the button off.
             if (_currentIndex < _photoDataset.Photos.Count - 1)
             {
                 SetImage(_currentIndex + 1);
