@@ -91,10 +91,6 @@ namespace Normerix.Analyser.Blocks
             if (IsVisualisationEnabled)
                 return;
 
-            // The flag is set before the port checks, so it stays true even when a check below
-            // returns and no block is created.
-            _visualisationConnected.Value = true;
-            
             if (visualisationPort.PortType != PortType.Output)
                 return;
 
@@ -103,6 +99,9 @@ namespace Normerix.Analyser.Blocks
 
             if (dataPort.DataType != Editor.VisualisationPortType)
                 return;
+            
+            // The flag is set only once the port checks pass, just before the block is created.
+            _visualisationConnected.Value = true;
             
             VisualisationBlock visualisationBlock =
                 (VisualisationBlock)Graph.CreateNode(Editor.VisualisationBlockPrefab, position);
