@@ -86,6 +86,7 @@ namespace Normerix.Tests
                 "Sorting(Clone)/Vis Viewport 300 0", "DrawChart(Clone)/Vis Viewport 700 0", "Detection(Clone)/Vis Viewport 300 -300");
             var photos = Scene.Resolve<RuntimeDatasetsRepository>().GetAllPhotoDatasets().Single().Photos;
             photos.Add(new TakenPhoto { photoable = TestHost.Find<Photoable>("Specimen").Data, localizedItemNameKey = "Specimen", texture = photos[0].texture, rect = new Rect(100f, 100f, 300f, 200f), accuracy = 0.5f });
+            photos.Add(new TakenPhoto { photoable = TestHost.Find<Photoable>("Generator").Data, localizedItemNameKey = "Generator", texture = null, accuracy = 0.9f });
             Run(_host);
 
             Assert.Equal(new[] { "Power unit 0.65", "Power unit 0.40" }, TestHost.Find<ObjectDetectionBlock>("Detection(Clone)").PhotosDataset.Photos
@@ -155,6 +156,10 @@ namespace Normerix.Tests
             sorting.LoadFromData(new SortingBlock.SortingBlockData { SelectedColumn = 2, SortingTypeIndex = 0 });
             Run(_host);
             Assert.Equal(new object[] { 101.2f, 101.1f, 101f, 100.9f, 100.7f }, sorting.Table.DataFrame["Pressure"]);
+
+            _host.Run("click Sorting(Clone) right", "click RemoveButton");
+            Run(_host);
+            Assert.Equal(new[] { "Error", "Error" }, new[] { Status("Merge(Clone)"), Status("Start(Clone)") });
         }
 
         [Fact]
@@ -168,9 +173,12 @@ namespace Normerix.Tests
             var chart = TestHost.Find<DrawChartBlock>("DrawChart(Clone)");
             chart.SetFieldValue(b => b.XColumn, (b, v) => b.XColumn = v)(1);
             Assert.Equal(1, chart.XColumn);
+            var photos = Scene.Resolve<RuntimeDatasetsRepository>().GetAllPhotoDatasets().Single().Photos;
+            photos.Add(new TakenPhoto { photoable = TestHost.Find<Photoable>("Specimen").Data, localizedItemNameKey = "Specimen", texture = photos[0].texture });
             Run(_host);
 
             Assert.Equal(new[] { "generator_classes" }, Results);
+            Assert.Equal(1, TestHost.Find<ImageClassificationBlock>("Classification(Clone)").Get<TableDataset>("ResultData").DataFrame.RowCount());
             _host.Run("click ShowButton");
             Assert.Contains("machine  a Generator of the station", _host.Tree("Rows"));
 
@@ -199,6 +207,13 @@ namespace Normerix.Tests
             Assert.Equal("Error", Status("Start(Clone)"));
             Assert.Contains("Message \"Object detection: the Model port is not connected\"", _host.Tree("NotifyPopups"));
             Assert.Empty(Results);
+
+            TestHost.Find<LoadImageDataset>("LoadImages(Clone)").LoadFromData(new LoadImageDataset.LoadImageBlockData { SelectedDataset = 1 });
+            Run(_host);
+            Assert.Equal(new[] { "Error", "Idle", "Error" }, new[] { Status("LoadImages(Clone)"), Status("Detection(Clone)"), Status("Start(Clone)") });
+
+            TestHost.Find<StartBlock>("Start(Clone)").StopWorkflow();
+            Assert.Contains("Рабочий процесс остановлен.", _host.Tree("NotifyPopups"));
         }
 
         [Fact]
@@ -215,8 +230,24 @@ namespace Normerix.Tests
             Assert.Equal((1024, 1024), (drawer.ChartTexture.width, drawer.ChartTexture.height));
 
             Assert.Contains("BoxPlot [picture 1024x1024]", _host.Tree("PipelineTools"));
-            _host.Run("call TablePreview Tester");
+            _host.Run("call TablePreview Tester", "call TablePreview Tester");
             Assert.Contains("Cell_Smartphone \"Smartphone\"", _host.Tree("TablePreview"));
+            Assert.Equal(8, _host.Tree("TablePreview").Split('\n').Count(l => l.TrimStart().StartsWith("VLine_")));
+        }
+
+        [Fact]
+        public void AChartReadsADecimalCommaCellAsItsNumberUnderACommaCulture()
+        {
+            var culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("ru-RU");
+            try
+            {
+                Assert.Equal(1.5f, ChartsHelper.TryParseFromObjectToFloat("1,5", "Temperature", "readings"));
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]
@@ -266,6 +297,11 @@ namespace Normerix.Tests
             Link(_host, "Start(Clone)/Out Example(Clone)/In", "Start(Clone)/Out EmissionControl(Clone)/In");
             Run(_host);
             Assert.Equal(new[] { "Completed", "Completed" }, new[] { Status("Example(Clone)"), Status("EmissionControl(Clone)") });
+
+            var example = TestHost.Find<ExampleBlock>("Example(Clone)");
+            _host.Run("click Example(Clone)/OptionsButton", "wait 0.5", "type FloatField(Clone) 2.5", "type FloatField(Clone) -");
+            Assert.Equal(2.5f, ((ExampleBlock.ExampleMemento)example.GetSaveData()).FloatParameter);
+            Assert.DoesNotContain(_host.Logs, l => l.Contains("FormatException"));
         }
     }
 }
