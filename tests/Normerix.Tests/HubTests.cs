@@ -39,7 +39,7 @@ namespace Normerix.Tests
         public void TheRightResultInEachAnomalySlotCompletesTheLessonAndTheNextOneStarts()
         {
             RunLessonPipeline();
-            _host.Run("click DrawChart(Clone)/OptionsButton", "wait 1", "choose DropdownField(Clone)#3 1");
+            _host.Run("click DrawChart(Clone)/OptionsButton", "wait 1", "choose DropdownField(Clone)#2 1");
             Assert.Equal(1, TestHost.Find<DrawChartBlock>("DrawChart(Clone)").YColumn);
             PipelineTests.Run(_host);
             _host.Run("click DashboardTab", "wait 1");

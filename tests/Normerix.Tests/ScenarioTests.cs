@@ -113,7 +113,7 @@ namespace Normerix.Tests
             _host.Run("drag LoadTable(Clone)/Out DrawChart(Clone)/In");
             PipelineTests.Run(_host);
             Assert.Equal("6. Run the pipeline to get a result", Struck[^1]);
-            _host.Run("click DrawChart(Clone)/OptionsButton", "wait 1", "choose DropdownField(Clone)#3 1", "wait 0.5");
+            _host.Run("click DrawChart(Clone)/OptionsButton", "wait 1", "choose DropdownField(Clone)#2 1", "wait 0.5");
             Assert.Equal("7. Plot Temperature on the chart's Y axis", Struck[^1]);
 
             // The generator's anomaly wants its detected photo.

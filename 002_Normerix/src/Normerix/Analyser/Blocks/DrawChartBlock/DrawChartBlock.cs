@@ -131,9 +131,10 @@ namespace Normerix.Analyser.Blocks.DrawChartBlock
 
             foreach (Component element in inspectorElements)
             {
-                // Every element goes to anchor index + 1, so later elements land above earlier
-                // ones. With the anchor at 3, A goes to 4, then B to 4 and A moves to 5.
+                // Each element goes right after the one placed before it, so they keep their built
+                // order. With the anchor at 3, A goes to 4, then B to 5.
                 element.transform.SetSiblingIndex(placeAfterThatElement.GetSiblingIndex() + 1);
+                placeAfterThatElement = element.transform;
             }
 
             return inspectorElements;
