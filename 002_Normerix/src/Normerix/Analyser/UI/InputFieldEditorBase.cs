@@ -23,6 +23,23 @@ namespace Normerix.Analyser.UI
 		protected abstract TMP_InputField.ContentType GetContentType();
 		protected abstract TValue ConvertValue(string value);
 
+		/// <summary>
+		/// False for text a numeric editor cannot convert, such as "" or a lone "-".
+		/// </summary>
+		private bool TryConvertValue(string value, out TValue converted)
+		{
+			try
+			{
+				converted = ConvertValue(value);
+				return true;
+			}
+			catch (Exception e) when (e is FormatException || e is OverflowException)
+			{
+				converted = default;
+				return false;
+			}
+		}
+
 		private void Awake()
 		{
 			if (inputField != null)
@@ -109,16 +126,8 @@ namespace Normerix.Analyser.UI
 				{
 					// Converts on every keystroke; a partial entry like "-" that a numeric editor
 					// cannot convert is skipped.
-					TValue converted;
-					try
-					{
-						converted = ConvertValue(value);
-					}
-					catch (Exception e) when (e is FormatException || e is OverflowException)
-					{
-						return;
-					}
-					callback.Invoke(converted);
+					if (TryConvertValue(value, out TValue converted))
+						callback.Invoke(converted);
 				});
 			}
 
@@ -136,16 +145,8 @@ namespace Normerix.Analyser.UI
 				{
 					// Fires once when editing ends, using the same conversion as OnValueChanged,
 					// so text that cannot be converted is skipped too.
-					TValue converted;
-					try
-					{
-						converted = ConvertValue(value);
-					}
-					catch (Exception e) when (e is FormatException || e is OverflowException)
-					{
-						return;
-					}
-					callback.Invoke(converted);
+					if (TryConvertValue(value, out TValue converted))
+						callback.Invoke(converted);
 				});
 			}
 
