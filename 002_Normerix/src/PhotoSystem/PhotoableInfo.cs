@@ -11,9 +11,9 @@ namespace PhotoSystem
     {
         public bool IsVisible { get; set; }
         public float LookPercentage { get; set; }
-        public Rect FirstRect { get; set; }
-        public Rect SecondRect { get; set; }
-        public Rect ThirdRect { get; set; }
+        public Rect OutlineRect { get; set; }
+        public Rect ClippedRect { get; set; }
+        public Rect FrameRect { get; set; }
         /// <summary>
         /// Why the last check failed; it keeps its value after a check that passes.
         /// </summary>

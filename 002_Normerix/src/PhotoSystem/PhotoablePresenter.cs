@@ -211,7 +211,7 @@ namespace PhotoSystem
             // not only in Ready.
             if (_stateMachine.ActiveStateName != PhotoState.Idle)
             {
-                BetterUpdateVisibleObjects();
+                UpdateVisibleObjects();
             }
         }
 
@@ -234,14 +234,14 @@ namespace PhotoSystem
             {
                 case PhotoState.Idle:
                     RequestToggle();
-                    await WaitForForOpenState();
+                    await WaitForOpenState();
                     break;
                 case PhotoState.Opening:
-                    await WaitForForOpenState();
+                    await WaitForOpenState();
                     break;
             }
 
-            UniTask WaitForForOpenState() =>
+            UniTask WaitForOpenState() =>
                 UniTask.WaitUntil(() => _stateMachine.ActiveStateName == PhotoState.Ready,
                     cancellationToken: cancellationToken);
         }
@@ -262,14 +262,14 @@ namespace PhotoSystem
             {
                 case PhotoState.Ready:
                     RequestToggle();
-                    await WaitForForCloseState();
+                    await WaitForCloseState();
                     break;
                 case PhotoState.Closing:
-                    await WaitForForCloseState();
+                    await WaitForCloseState();
                     break;
             }
 
-            UniTask WaitForForCloseState() =>
+            UniTask WaitForCloseState() =>
                 UniTask.WaitUntil(() => _stateMachine.ActiveStateName == PhotoState.Idle,
                     cancellationToken: cancellationToken);
         }
@@ -369,7 +369,7 @@ namespace PhotoSystem
             // Calculate accuracy weighted by frame size
             var accuracy = CalculateAccuracy(info);
 
-            var correctedRect = info.ThirdRect;
+            var correctedRect = info.FrameRect;
             // The frame rect is stored relative to the photo area, to match the cropped texture.
             correctedRect = correctedRect.WithPosition(correctedRect.position - area.position);
 
@@ -391,10 +391,10 @@ namespace PhotoSystem
         /// </summary>
         private float CalculateAccuracy(PhotoableInfo info)
         {
-            var ratio = info.SecondRect.size.magnitude
-                        / info.FirstRect.size.magnitude;
+            var ratio = info.ClippedRect.size.magnitude
+                        / info.OutlineRect.size.magnitude;
 
-            var sigma = info.SecondRect.size.magnitude
+            var sigma = info.ClippedRect.size.magnitude
                         / _view.PhotoArea.size.magnitude;
 
             // Main requirement is to frame the target itself. The less redundant information
@@ -421,11 +421,11 @@ namespace PhotoSystem
             _photoable = null;
         }
 
-        private void BetterUpdateVisibleObjects()
+        private void UpdateVisibleObjects()
         {
             foreach (var (registeredPhotoable, registeredInfo) in _photoableRegistry)
             {
-                registeredInfo.IsVisible = Method(registeredPhotoable, registeredInfo);
+                registeredInfo.IsVisible = CheckVisibility(registeredPhotoable, registeredInfo);
             }
 
             // The object closest to the frame centre wins, and the smaller framed area wins a tie.
@@ -435,7 +435,7 @@ namespace PhotoSystem
                 .OrderByDescending(x => x.Value.LookPercentage)
                 .ThenBy(x =>
                 {
-                    var rectSize = x.Value.ThirdRect.size;
+                    var rectSize = x.Value.FrameRect.size;
                     return rectSize.x * rectSize.y;
                 })
                 .FirstOrDefault();
@@ -453,7 +453,7 @@ namespace PhotoSystem
             }
 
             var data = photoable.Data;
-            var rect = info.ThirdRect;
+            var rect = info.FrameRect;
             var containsItem = _model.ContainsItemPhoto(data);
 
             _photoable = photoable;
@@ -486,13 +486,13 @@ namespace PhotoSystem
             return _config.colors.red;
         }
 
-        private bool Method(IPhotoable photoable, PhotoableInfo info)
+        private bool CheckVisibility(IPhotoable photoable, PhotoableInfo info)
         {
             // Perform visibility checks
             var cameraRay = _mainCamera.ScreenPointToRay(_view.PhotoArea.center);
-            var origin = photoable.Position - cameraRay.origin;
+            var toPhotoable = photoable.Position - cameraRay.origin;
 
-            if (origin.magnitude > _config.detectionRange)
+            if (toPhotoable.magnitude > _config.detectionRange)
             {
                 info.Reason = Reason.OuOfRange;
                 return false;
@@ -501,7 +501,7 @@ namespace PhotoSystem
             // Both vectors are unit length, so this is the cosine of the angle off the frame
             // centre. Straight ahead gives 1, 90 degrees off gives 0, and behind the camera gives
             // a negative value.
-            var lookPercentage = Vector3.Dot(cameraRay.direction, origin.normalized);
+            var lookPercentage = Vector3.Dot(cameraRay.direction, toPhotoable.normalized);
             info.LookPercentage = lookPercentage;
 
             if (lookPercentage < _config.lookPercentageThreshold)
@@ -510,12 +510,12 @@ namespace PhotoSystem
                 return false;
             }
 
-            // Min starts at the screen size and max starts at zero. If no vertex counts, the first
+            // Min starts at the screen size and max starts at zero. If no vertex counts, the outline
             // rect is inverted and has a negative size.
             var min = new Vector3(Screen.width, Screen.height);
             var max = Vector3.zero;
 
-            var blockedCounter = 0;
+            var visibleVertexCount = 0;
             foreach (var worldV in photoable.Vertices)
             {
                 var screenV = _mainCamera.WorldToScreenPoint(worldV);
@@ -534,23 +534,22 @@ namespace PhotoSystem
                 Debug.DrawLine(ray.origin, worldV, isHit ? Color.red : Color.green);
 
                 // A vertex counts when nothing lies between it and the camera, or when the first
-                // thing hit is the object's own collider. Despite its name, blockedCounter counts
-                // unblocked vertices. The visibility check passes only when at least blockedAmount
-                // of them are unblocked.
+                // thing hit is the object's own collider. The visibility check passes only when at
+                // least blockedAmount vertices are unblocked.
                 if (!isHit
                     || hit.colliderInstanceID == id)
                 {
                     min = Vector3.Min(min, screenV);
                     max = Vector3.Max(max, screenV);
 
-                    blockedCounter++;
+                    visibleVertexCount++;
                 }
             }
 
-            var firstRect = Rect.MinMaxRect(min.x, min.y, max.x, max.y);
-            info.FirstRect = firstRect;
+            var outlineRect = Rect.MinMaxRect(min.x, min.y, max.x, max.y);
+            info.OutlineRect = outlineRect;
 
-            if (blockedCounter < _config.blockedAmount)
+            if (visibleVertexCount < _config.blockedAmount)
             {
                 info.Reason = Reason.Blocked;
                 return false;
@@ -558,23 +557,23 @@ namespace PhotoSystem
 
             var areaRect = _view.PhotoArea;
 
-            // The first rect is clipped to the photo area. If the two do not overlap, min exceeds
-            // max and the second rect gets a negative size.
-            min = Vector3.Max(firstRect.min, areaRect.min);
-            max = Vector3.Min(firstRect.max, areaRect.max);
+            // The outline rect is clipped to the photo area. If the two do not overlap, min exceeds
+            // max and the clipped rect gets a negative size.
+            min = Vector3.Max(outlineRect.min, areaRect.min);
+            max = Vector3.Min(outlineRect.max, areaRect.max);
 
-            var secondRect = Rect.MinMaxRect(min.x, min.y, max.x, max.y);
-            info.SecondRect = secondRect;
+            var clippedRect = Rect.MinMaxRect(min.x, min.y, max.x, max.y);
+            info.ClippedRect = clippedRect;
 
             // The border can extend past the photo area, so the bordered rect is clipped to the
             // area again.
-            var borderedRect = secondRect.AddBorder(_config.borderRadius);
+            var borderedRect = clippedRect.AddBorder(_config.borderRadius);
 
             min = Vector3.Max(borderedRect.min, areaRect.min);
             max = Vector3.Min(borderedRect.max, areaRect.max);
 
             borderedRect = Rect.MinMaxRect(min.x, min.y, max.x, max.y);
-            info.ThirdRect = borderedRect;
+            info.FrameRect = borderedRect;
 
             var borderedRectSize = borderedRect.size;
             var frameMinSize = _view.FrameMinSize;
