@@ -50,10 +50,10 @@ namespace Normerix.Analyser.Logging
             // are console-only errors.
             switch (result)
             {
-                case TryingConnectPortsOfSameDataType tcp:
+                case TryingConnectPortsOfDifferentDataType tcp:
                     Warning(tcp.ErrorMessage);
                     // Popup text is fixed Russian, not localized; it says the ports have different
-                    // data types despite the case name.
+                    // data types.
                     NotifyWarning("Попытка соединить порты разного типа данных!");
                     break;
 

@@ -25,7 +25,7 @@ namespace Normerix.Analyser.Validators
             if (!inTypedPort.SupportedTypes.Contains(outTypedPort.DataType) &&
                 inTypedPort.DataType != outTypedPort.DataType)
             {
-                return new TryingConnectPortsOfSameDataType(inPort);
+                return new TryingConnectPortsOfDifferentDataType(inPort);
             }
 
             return ValidationResult.Success();

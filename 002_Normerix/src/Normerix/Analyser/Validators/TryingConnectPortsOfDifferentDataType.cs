@@ -3,12 +3,12 @@ using NodeGraph.Validation;
 namespace Normerix.Analyser.Validators
 {
     /// <summary>
-    /// Validation result that always fails, rejecting a connection whose two ports belong to the
-    /// same node; the message names that node's id.
+    /// Validation result that always fails, rejecting a connection whose ports carry different
+    /// data types; the message names the input port's node id.
     /// </summary>
-    public class TryingConnectPortsOfSameDataType : ValidationResult
+    public class TryingConnectPortsOfDifferentDataType : ValidationResult
     {
-        public TryingConnectPortsOfSameDataType(NodeGraph.Port inPort) : base(
+        public TryingConnectPortsOfDifferentDataType(NodeGraph.Port inPort) : base(
             false,
             $"Trying to connect ports of the same node: {inPort.Node.NodeId}.")
         {
