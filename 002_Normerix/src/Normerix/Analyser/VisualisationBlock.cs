@@ -93,9 +93,9 @@ namespace Normerix.Analyser
         public void LoadFromData(IBlockData data)
         {
             // Any other data type leaves the body in its current state and only logs.
-            if (data is VisualisationBlockData dataData)
+            if (data is VisualisationBlockData visualisationData)
             {
-                if (dataData.IsVisualisationOpen)
+                if (visualisationData.IsVisualisationOpen)
                 {
                     OpenVisualisation();
                 }

@@ -47,12 +47,12 @@ namespace Normerix.Analyser.Blocks
         {
             visualisationPort.onPortConnected -= HandleVisualisationPortConnected;
             visualisationPort.onPortDisconnected -= HandleVisualisationPortDisconnected;
-            BeforeVisualizationBlockRemoved();
+            BeforeVisualizableBlockRemoved();
         }
 
         protected virtual void AfterVisualizableBlockInitialize() { }
 
-        protected virtual void BeforeVisualizationBlockRemoved() { }
+        protected virtual void BeforeVisualizableBlockRemoved() { }
         
         /// <summary>
         /// The guards keep the reactive property from re-emitting when the state does not change.
@@ -83,7 +83,7 @@ namespace Normerix.Analyser.Blocks
             Vector2 screenPosition = (Vector2)visualisationPort.ViewportPosition + Editor.VisualisationBlockOffset;
             Vector3 worldPosition = Graph.Viewport.ToWorldPoint(screenPosition);
             
-            TryCreateVisualisationBlock((Vector2)worldPosition);
+            TryCreateVisualisationBlock(worldPosition);
         }
 
         public void TryCreateVisualisationBlock(Vector2 position)

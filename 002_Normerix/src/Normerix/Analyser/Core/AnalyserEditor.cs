@@ -160,10 +160,10 @@ namespace Normerix.Analyser.Core
         {
             Dictionary<string, int> maxCountOnPipeline = BlocksList.GetMaxCountOnPipeline();
 
-            string info = block.Info.UniqueId;
+            string blockId = block.Info.UniqueId;
 
-            bool hasMaxCount = maxCountOnPipeline.TryGetValue(info, out int maxCount);
-            bool hasCurentCount = BlocksCountMap.TryGetValue(info, out int currentCount);
+            bool hasMaxCount = maxCountOnPipeline.TryGetValue(blockId, out int maxCount);
+            bool hasCurentCount = BlocksCountMap.TryGetValue(blockId, out int currentCount);
 
             return hasMaxCount && hasCurentCount && (maxCount == 0 || currentCount < maxCount);
         }
@@ -195,10 +195,10 @@ namespace Normerix.Analyser.Core
                      .OfType<AnalyserBlock>()
                      .ToArray())
             {
-                string info = block.GetComponent<BlockInfo>().UniqueId;
+                string blockId = block.GetComponent<BlockInfo>().UniqueId;
 
-                if (!BlocksCountMap.TryAdd(info, 1))
-                    BlocksCountMap[info]++;
+                if (!BlocksCountMap.TryAdd(blockId, 1))
+                    BlocksCountMap[blockId]++;
             }
 
             foreach (string blockId in BlocksList.GetMappedBlocks().Keys)

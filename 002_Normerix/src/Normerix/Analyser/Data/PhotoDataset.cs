@@ -91,8 +91,7 @@ namespace Normerix.Analyser.Data
         /// </summary>
         public bool RemoveWithoutNotify(TakenPhoto photo)
         {
-            bool removed = Photos.Remove(photo);
-            return removed;
+            return Photos.Remove(photo);
         }
         
         public bool Remove(TakenPhoto photo)

@@ -133,14 +133,13 @@ namespace Normerix.Analyser.Data
 
             if (Config is TableDatasetConfig tableConfig)
             {
-                PhotoableToTableEntry entries = tableConfig.PhotoableToTableMap.Map
-                        .Select(entries => entries)
+                PhotoableToTableEntry mapEntry = tableConfig.PhotoableToTableMap.Map
                         .ToList()
                         .Find(row => row.Photoable == photo.photoable);
 
-                if (entries != null)
+                if (mapEntry != null)
                 {
-                    foreach (PhotoableEntries tableEntry in entries.Entries)
+                    foreach (PhotoableEntries tableEntry in mapEntry.Entries)
                     {
                         List<object> entry = tableEntry.Values
                             .Select(value => ParseValue(value.Value))
@@ -170,13 +169,13 @@ namespace Normerix.Analyser.Data
             var photo = new TakenPhoto(itemPhoto);
 
             // Assumes the DataFrame already exists. This lookup runs before AddEntry's null check.
-            var takenPhotos = DataFrame["meta"]
+            var existingMeta = DataFrame["meta"]
                 .FirstOrDefault(value => ((TableEntryMetadata)value).Photo.photoable == photo.photoable)
                 as TableEntryMetadata;
 
-            if (takenPhotos != null)
+            if (existingMeta != null)
             {
-                if (!(takenPhotos.Photo.accuracy < photo.accuracy))
+                if (!(existingMeta.Photo.accuracy < photo.accuracy))
                     return false;
 
                 Func<IDictionary<string, object>, int, bool> removePhotoEntriesCondition =

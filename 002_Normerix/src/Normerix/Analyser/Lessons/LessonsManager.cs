@@ -106,9 +106,9 @@ namespace Normerix.Analyser.Lessons
                             allCapturedObservables.Add(tableDataset.AllCaptured);
                         }
                     }
-                    else if (_runtimeDatasetsRepository.TryCreatePhotoDataset(dataset, out Data.PhotoDataset tableDataset))
+                    else if (_runtimeDatasetsRepository.TryCreatePhotoDataset(dataset, out Data.PhotoDataset photoDataset))
                     {
-                        allCapturedObservables.Add(tableDataset.AllCaptured);
+                        allCapturedObservables.Add(photoDataset.AllCaptured);
                     }
                     
                 }

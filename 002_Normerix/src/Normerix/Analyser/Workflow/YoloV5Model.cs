@@ -144,27 +144,27 @@ namespace Normerix.Analyser.Workflow
                 byte[] unityPixels = newTexture.GetRawTextureData();
 
                 TakenPhoto processedEntry = entry.Clone();
-                if (overrideMap.TryGetValue(entry.photoable, out DetectableAs x))
+                if (overrideMap.TryGetValue(entry.photoable, out DetectableAs nameOverride))
                 {
-                    processedEntry.localizedItemNameKey = x.DetectedAs.Value;
+                    processedEntry.localizedItemNameKey = nameOverride.DetectedAs.Value;
                 }
 
                 // The misdetection label replaces any override set just above, but the target
                 // photoable's own override text is still preferred.
-                if (incorrectlyDefinedAsMap.TryGetValue(entry.photoable, out IncorrectlyDetectable y))
+                if (incorrectlyDefinedAsMap.TryGetValue(entry.photoable, out IncorrectlyDetectable misdetection))
                 {
-                    var localizedMessage = y.DetectedAs.Title;
-                    if (overrideMap.TryGetValue(y.DetectedAs, out DetectableAs z))
+                    var localizedMessage = misdetection.DetectedAs.Title;
+                    if (overrideMap.TryGetValue(misdetection.DetectedAs, out DetectableAs targetOverride))
                     {
-                        localizedMessage = z.DetectedAs.Value;
+                        localizedMessage = targetOverride.DetectedAs.Value;
                     }
 
                     processedEntry.localizedItemNameKey = localizedMessage;
                     // Linear remap of accuracy, which is expected in 0..1: 0.5 with Min 0.2 and
                     // Max 0.6 gives 0.4.
                     processedEntry.accuracy =
-                        processedEntry.accuracy * (y.MaxPercent - y.MinPercent) +
-                        y.MinPercent;
+                        processedEntry.accuracy * (misdetection.MaxPercent - misdetection.MinPercent) +
+                        misdetection.MinPercent;
                 }
 
 

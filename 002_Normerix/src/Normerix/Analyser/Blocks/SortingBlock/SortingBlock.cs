@@ -97,16 +97,16 @@ namespace Normerix.Analyser.Blocks.SortingBlock
                 return UniTask.CompletedTask;
             }
 
-            Daany.DataFrame sortedDataFrame = tableProvider.Table.DataFrame;
+            Daany.DataFrame sourceDataFrame = tableProvider.Table.DataFrame;
             // SelectedColumn is a column position; if the input's columns change, the same index
             // may point to a different column or out of range.
-            string columnToSortBy = sortedDataFrame.Columns[SelectedColumn.Value];
+            string columnToSortBy = sourceDataFrame.Columns[SelectedColumn.Value];
             Daany.DataFrame resultFrame;
 
             // Index 1 means ascending; any other value sorts descending.
             resultFrame = SortingTypeIndex.Value == 1 
-                ? sortedDataFrame.SortBy(columnToSortBy) 
-                : sortedDataFrame.SortByDescending(columnToSortBy);
+                ? sourceDataFrame.SortBy(columnToSortBy) 
+                : sourceDataFrame.SortByDescending(columnToSortBy);
             
             // The sorted frame keeps the source table's id and config.
             Table = new TableDataset(resultFrame, tableProvider.Table.Id, tableProvider.Table.Config);
