@@ -41,12 +41,11 @@ namespace Normerix.Analyser.UI
                 item.SetPipeline(index, pipeline);
 
                 // The edit button opens the editor for the pipeline of its own row.
-                Pipeline pipelineLocal = pipeline;
                 // Removes listeners that may have been set up on the prefab.
                 item.EditButton.onClick.RemoveAllListeners();
                 item.EditButton.onClick.AddListener(() =>
                 {
-                    _analyserHub.OpenEditor(pipelineLocal);
+                    _analyserHub.OpenEditor(pipeline);
                 });
                 index++;
             }

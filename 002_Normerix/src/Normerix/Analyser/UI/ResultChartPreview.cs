@@ -67,16 +67,15 @@ namespace Normerix.Analyser.UI
             
             foreach (ChartResultPoint point in _points)
             {
-                ChartResultPoint locPoint = point;
                 DndChartPoint chartPoint = Instantiate(dndChartPointPrefab, pointsContainer);
                 chartPoint.SetPreviewsParent(_dndPreviewContainer);
                 chartPoint.SetDragHandler(_dndDragHandler);
-                chartPoint.SetTargetPhotoable(locPoint.Meta.Photo.texture, locPoint.Meta.Photo.photoable);
+                chartPoint.SetTargetPhotoable(point.Meta.Photo.texture, point.Meta.Photo.photoable);
                 
                 // Dividing by int texture sizes still gives a float, because Position.x is a
                 // float.
-                float normalizedX = locPoint.Position.x / width;
-                float normalizedY = locPoint.Position.y / height;
+                float normalizedX = point.Position.x / width;
+                float normalizedY = point.Position.y / height;
                 // Flip Y axis for UI coordinates
                 normalizedY = 1f - normalizedY;
                 Vector2 localPosition = new Vector2(
