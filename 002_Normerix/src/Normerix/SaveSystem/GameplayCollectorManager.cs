@@ -16,7 +16,7 @@ namespace Normerix.SaveSystem
         private readonly NormerixSave _normerixSave;
         private readonly Container _container;
 
-        private readonly List<string> _registeredHandlers = new();
+        private readonly List<string> _registeredKeys = new();
 
         public GameplayCollectorManager(NormerixSave normerixSave, Container container)
         {
@@ -34,12 +34,12 @@ namespace Normerix.SaveSystem
 
         public void Dispose()
         {
-            foreach (var key in _registeredHandlers)
+            foreach (var key in _registeredKeys)
             {
                 _normerixSave.Unregister(key);
             }
 
-            _registeredHandlers.Clear();
+            _registeredKeys.Clear();
         }
 
         private void RegisterHandler<T>(string key) where T : ISaveHandler
@@ -48,7 +48,7 @@ namespace Normerix.SaveSystem
             // dependencies must be bound in it.
             var handler = (ISaveHandler)ConstructorInjector.Construct(typeof(T), _container);
             _normerixSave.Register(key, handler);
-            _registeredHandlers.Add(key);
+            _registeredKeys.Add(key);
         }
     }
 }
