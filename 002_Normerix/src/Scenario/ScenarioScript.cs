@@ -53,7 +53,7 @@ namespace Scenario
         public object Clone()
         {
             // Every action is cloned, so the copy shares no trigger state with the source.
-            List<Actions.IScenarioAction> actions = m_Actions.Select(action => (Actions.IScenarioAction)action.Clone()).ToList();
+            List<Actions.IScenarioAction> actions = m_Actions.Select(action => action.Clone()).ToList();
             
             return new ScenarioScript()
             {

@@ -36,7 +36,7 @@ namespace Scenario.Triggers.Analyser
                 if (block is IInspectableParameters inspectableParameters)
                 {
                     return inspectableParameters.ParametersObserver
-                        .StartObserving().Select(ObserveBlockParameters);
+                        .StartObserving().Select(MatchesTargetParameters);
                 }
                 else
                 {
@@ -61,7 +61,7 @@ namespace Scenario.Triggers.Analyser
         /// ignored, and an empty set always matches. Example: {"k":"5"} matches {"k":"5","m":"1"}
         /// but not {"k":"6"}.
         /// </summary>
-        private bool ObserveBlockParameters(IReadOnlyDictionary<string, string> blockParameters)
+        private bool MatchesTargetParameters(IReadOnlyDictionary<string, string> blockParameters)
         {
             foreach ((string targetParameterName, string targetParameterValue) in parameters)
             {
