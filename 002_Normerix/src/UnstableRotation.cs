@@ -60,12 +60,11 @@ public class UnstableRotation : MonoBehaviour
     {
         if (!enableYSineMovement) return;
         
-        // The local shadows the field. Position is rebuilt from basePosition each frame, so the
-        // bob never accumulates drift.
-        float ySineOffset = Mathf.Sin((timeCounter + this.ySineOffset) * ySineFrequency) * ySineAmplitude;
+        // Position is rebuilt from basePosition each frame, so the bob never accumulates drift.
+        float yOffset = Mathf.Sin((timeCounter + ySineOffset) * ySineFrequency) * ySineAmplitude;
         
         Vector3 newPosition = basePosition;
-        newPosition.y += ySineOffset;
+        newPosition.y += yOffset;
         transform.position = newPosition;
     }
 

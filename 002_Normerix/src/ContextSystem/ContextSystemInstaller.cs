@@ -39,7 +39,7 @@ namespace ContextSystem
         /// Assigns the serialized provider field too, so the instance handed to the container is
         /// also the one kept here.
         /// </summary>
-        private IContextProvider CreateContextProvider(Container a)
+        private IContextProvider CreateContextProvider(Container container)
         {
             provider = new GlobalContextProvider();
             return provider;

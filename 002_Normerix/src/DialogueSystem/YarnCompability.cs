@@ -77,10 +77,10 @@ namespace DialogueSystem
         /// </summary>
         private void OnEnrtyAction(BaseEntry entry, IContextProvider provider)
         {
-            if (entry is not YarnDialogueEntry ya)
+            if (entry is not YarnDialogueEntry dialogueEntry)
                 return;
             
-            Logger.Log(LogTag, "Requst dialog " + ya.startNode);
+            Logger.Log(LogTag, "Requst dialog " + dialogueEntry.startNode);
             
             if (_dialogueRunner.IsDialogueRunning)
             {
@@ -88,7 +88,7 @@ namespace DialogueSystem
                 return;
             }
 
-            var startNode = ya.startNode;
+            var startNode = dialogueEntry.startNode;
             
             if (string.IsNullOrEmpty(startNode))
             {
@@ -104,7 +104,7 @@ namespace DialogueSystem
                 return;
             }
             
-            _currentDialogue = ya;
+            _currentDialogue = dialogueEntry;
             StartDialogue();
         }
         private void StartDialogue()

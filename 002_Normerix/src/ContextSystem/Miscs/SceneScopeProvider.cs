@@ -31,7 +31,7 @@ namespace ContextSystem.Miscs
             var index = map.FindIndex((x) => x.sceneReference == sceneRef);
 
             if (index != -1)
-                return (int)map[index].entryReference;
+                return map[index].entryReference;
 
             // 0 is returned for a scene with no pair in the map.
             return 0;
